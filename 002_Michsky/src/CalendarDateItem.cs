@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class CalendarDateItem : MonoBehaviour
+{
+    public void OnDateItemClick()
+    {
+        CalendarController.lz.OnDateItemClick(gameObject.GetComponentInChildren<Text>().text);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class ItemSchedule
+{
+    public string name;
+    public string ipaddress;
+    public string password;
+}

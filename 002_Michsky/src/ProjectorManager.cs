@@ -1,0 +1,708 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using SLS.Widgets.Table;
+using UnityEngine.UI;
+using b.g;
+
+public class ProjectorManager : MonoBehaviour
+{
+    [Header(">테이블")]
+    public Table ProjectorTable;
+    [Header(">저장 및 복원용 데이타")]
+    public GroupContentData GroupData;
+
+    [Header(">선택 아이콘")]
+    public Sprite SelectionIcon1, SelectionIcon2, SelectionIcon3, SelectionIcon4, SelectionIcon5;
+    [Header(">접속 on/off")]
+    public Sprite ConnectionIcon, SelectionIcon7;
+
+    private Dictionary<string, Sprite> iconSprites;
+    private List<string> iconKeys;
+
+    [Header(">select row/col")]
+
+    public int SelectedRow = -1;
+    public int SelectedColumn = -1;
+    public string SelectedName = "";
+    public string SelectedUid = "";
+    public string SelectedAddress = "";
+    public string SelectedPassword = "";
+
+    [Header(">status msg(0:연결 1:파워 2: 램프 ")]
+    public string[] StatusMessages;               
+    public Datum SelectedDatum;
+    public void SetGroupData(GroupContentData a)
+    {
+        GroupData = a;
+    }
+    private void Awake()
+    {
+        RegisterInstance();
+    }
+    private void Update()
+    {
+        OnFrameUpdate();
+    }
+    public void RegisterInstance()
+    {
+        Instance = this;
+    }
+    public static ProjectorManager Instance;
+
+    IEnumerator Start()
+    {
+        while (!DataManager.kq.pn) {
+            yield return new WaitForSeconds(0.01f);
+        }
+
+        Bootstrap.exy();
+
+        //구분 등록 및 삭제
+        iconSprites = new Dictionary<string, Sprite>();
+        iconSprites.Add("1", SelectionIcon1);
+        iconSprites.Add("2", SelectionIcon2);
+        iconSprites.Add("3", SelectionIcon3);
+        iconSprites.Add("4", SelectionIcon4);
+        iconSprites.Add("5", SelectionIcon5);
+
+        iconSprites.Add("6", ConnectionIcon);
+        iconSprites.Add("7", SelectionIcon7);
+        iconKeys = new List<string>(iconSprites.Keys);
+
+        ProjectorTable.eyv();
+        ProjectorTable.eyx("번호", "no", -1);
+        ProjectorTable.eyz((Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange(datum, column, oldValue, newValue), "등록명", "name", 150);
+        ProjectorTable.eyz((Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange2(datum, column, oldValue, newValue), "ip주소", "ip address", 100);
+        ProjectorTable.eyz((Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange3(datum, column, oldValue, newValue), "접속암호", "password", 70);
+        ProjectorTable.ezb("전원 ON", "power on", 32, 32);
+        ProjectorTable.ezb("전원 OFF", "power off", 32, 32);
+        ProjectorTable.ezb("전원 확인", "power check", 32, 32);
+        ProjectorTable.ezb("램프 시간", "lamp time", 32, 32);
+        ProjectorTable.eyx("통신 상태", "comm status", 150);
+
+        ProjectorTable.ezf((datum, column) => OnTableSelected(datum, column), iconSprites, false);
+    }
+    public void ReloadTable()
+    {
+        RebuildTable();
+    }
+    public void RebuildTable()
+    {
+        //저장 데이타 적용
+        if (GroupData.itemProjectorDatas.Count > 0)
+        {
+            ProjectorTable.data.Clear(true);
+            for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+            {
+                ProjectorTable.data.Insert(ProjectorTable.data.Count, MakeDatum("load", i));
+            }
+        }
+        else
+        {
+            ProjectorTable.data.Clear(true);
+        }
+
+        RefreshAllCommStatus();
+
+        ProjectorTable.ezq();
+    }
+
+    public void OnFrameUpdate()
+    {
+    }
+
+
+    public void RefreshTableView()
+    {
+        ProjectorTable.ezq();
+    }
+
+  
+
+    
+
+    private void OnInputFieldChange(Datum datum, Column column, string oldValue, string newValue)
+    {
+        print("Change from " + oldValue + " to " + newValue);
+        datum.elements[1].value = newValue;
+       
+        SyncItemsFromTable();
+
+        UIGroupControl.Instance.erc();
+    }
+
+    private void OnInputFieldChange2(Datum datum, Column column, string oldValue, string newValue)
+    {
+        print("Change from " + oldValue + " to " + newValue);
+        datum.elements[2].value = newValue;
+       
+        SyncItemsFromTable();
+    }
+
+    private void OnInputFieldChange3(Datum datum, Column column, string oldValue, string newValue)
+    {
+        print("Password changed");
+        datum.elements[3].value = newValue;
+       
+        SyncItemsFromTable();
+    }
+
+
+
+    public void MoveSelectedRow(bool type)
+    {
+        if (SelectedRow != -1)
+        {
+            //Shift UP
+            if (type)
+            {
+                MoveRowUp(SelectedRow);
+            }
+            //Shift Down
+            else
+            {
+                 MoveRowDown(SelectedRow);
+            }
+        }
+        else
+        {
+            CMSManager.Instance.elf("", true);
+        }
+    }
+    public void MoveRowUp(int index)
+    {
+        if (index == 0)
+            return;
+
+        SyncItemsFromTable();
+
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            if (index == i)
+            {
+                ItemDatum data0 = new ItemDatum();
+                ItemDatum data1 = new ItemDatum();
+
+                data0 = this.GroupData.itemProjectorDatas[i];
+                data1 = this.GroupData.itemProjectorDatas[i - 1];
+
+                this.GroupData.itemProjectorDatas[i - 1] = data0;
+                this.GroupData.itemProjectorDatas[i] = data1;
+
+                break;
+            }
+        }
+
+        this.ProjectorTable.data.Clear(true);
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
+        }
+    }
+    public void MoveRowDown(int index)
+    {
+        if (index == GetRowCount() - 1)
+            return;
+
+        SyncItemsFromTable();
+
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            if (index == i)
+            {
+                ItemDatum data0 = new ItemDatum();
+                ItemDatum data2 = new ItemDatum();
+
+                data0 = this.GroupData.itemProjectorDatas[i];
+                data2 = this.GroupData.itemProjectorDatas[i + 1];
+
+                this.GroupData.itemProjectorDatas[i + 1] = data0;
+                this.GroupData.itemProjectorDatas[i] = data2;
+
+
+                break;
+            }
+        }
+
+        this.ProjectorTable.data.Clear(true);
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
+        }
+    }
+    #region Event handlers
+
+    public void RefreshRowStatuses()
+    {
+        if (UIGroupControl.Instance.xi == "-1" || UIGroupControl.Instance.xi == "")
+            return;
+
+        Debug.Log("####### > projector OnRefreshData");
+        if (ProjectorTable.data.Count > 0)
+        {
+            for (int i = 0; i < ProjectorTable.data.Count; ++i)
+            {
+                var row = ProjectorTable.data[i];              
+                for (int j = 0; j < GroupData.itemProjectorDatas.Count; j++)
+                {
+                    if (row.elements[2].value == GroupData.itemProjectorDatas[j].datas[2])
+                    {
+                        if (GroupData.itemProjectorDatas[j].isOn)
+                        {
+                            StatusMessages[0] = "[전원 켜짐]";
+                        }
+                        else
+                        {
+                            StatusMessages[0] = "[전원 꺼짐]";
+                        }
+                        row.elements[8].value = getAllResultMsg();
+                    }
+                }
+            }
+        }
+    }
+
+    //프로젝터 명령결과 업데이트
+    public void OnCommandResultStatus(int row, ProjectorMessageType type, string m)
+    {
+        Debug.Log("[OnCommandResultStatus] row :  " + row.ToString() + " type :" + type.ToString() + " msg:" + m);
+        if (UIGroupControl.Instance.xi == "-1" || UIGroupControl.Instance.xi == "")
+            return;
+
+        for (int i = 0; i < ProjectorTable.data.Count; ++i)
+        {
+            if (row == i)
+            {
+                var therow = ProjectorTable.data[i];
+                for (int j = 0; j < GroupData.itemProjectorDatas.Count; j++)
+                {
+                    if (therow.elements[2].value == GroupData.itemProjectorDatas[j].datas[2])
+                    {
+                        if (GroupData.itemProjectorDatas[j].isOn)
+                        {
+                            StatusMessages[0] = "[전원 켜짐]";
+                        }
+                        else
+                        {
+                            StatusMessages[0] = "[전원 꺼짐]";
+                        }
+                    }
+                }
+
+
+                if (type == ProjectorMessageType.PowerSet)
+                {
+                    StatusMessages[1] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
+                }
+                else if (type == ProjectorMessageType.PowerCheck)
+                {
+                    StatusMessages[1] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
+                }
+                else if (type == ProjectorMessageType.Lamp)
+                {
+                    StatusMessages[2] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
+                }
+
+                therow.elements[8].value = getAllResultMsg();
+            }
+        }
+    }
+  
+    private string getAllResultMsg()
+    {
+        return StatusMessages[0] + " " + StatusMessages[1] + " " + StatusMessages[2];
+    }
+    public void SetCommandResult(string ip, ProjectorMessageType commandType, string m)
+    {
+        if (string.IsNullOrEmpty(ip))
+            return;
+
+        if (commandType == ProjectorMessageType.Lamp)
+        {
+            lampTimeStatus[ip] = m;
+        }
+        else
+        {
+            powerCheckStatus[ip] = m;
+        }
+
+        UpdateRowStatusByIp(ip);
+    }
+
+
+    //IP 같은 행 갱신
+    private void UpdateRowStatusByIp(string ip)
+    {
+        if (ProjectorTable == null || ProjectorTable.data == null) return;
+        for (int i = 0; i < ProjectorTable.data.Count; ++i)
+        {
+            if (ProjectorTable.data[i].elements[2].value == ip) // ip 칼럼
+            {
+                ProjectorTable.data[i].elements[8].value = ComposeCommStatus(ip);
+            }
+        }
+    }
+
+
+    public void RefreshAllCommStatus()
+    {
+        if (ProjectorTable == null || ProjectorTable.data == null) return;
+        for (int i = 0; i < ProjectorTable.data.Count; ++i)
+        {
+            string ip = ProjectorTable.data[i].elements[2].value;
+            ProjectorTable.data[i].elements[8].value = ComposeCommStatus(ip);
+        }
+    }
+
+
+    private string ComposeCommStatus(string ip)
+    {
+        // 전원(on/off) (DataManager에 있음)
+        string powerState = IsOnByIp(ip) ? "[전원 켜짐]" : "[전원 꺼짐]";
+        // 전원 확인
+        string chk = "";
+        if (powerCheckStatus.TryGetValue(ip, out string c) && !string.IsNullOrEmpty(c))
+            chk = " [" + c + "]";
+
+        // 램프 시간
+        string lamp = "";
+        if (lampTimeStatus.TryGetValue(ip, out string l) && !string.IsNullOrEmpty(l))
+            lamp = " [" + l + "]";
+
+    
+        return powerState + chk + lamp;
+    }
+
+
+
+    //전원 상태 on/off 찾기
+    private bool IsOnByIp(string ip)
+    {
+        if (DataManager.kq == null) return false;
+        var item = DataManager.kq.emb(ip);
+        return item != null && item.isOn;
+    }
+
+    private void OnTableSelected(Datum datum, Column column)
+    {
+        string columnText = "N/A";
+
+        if (column != null)
+        {
+            columnText = column.idx.ToString();
+        }
+
+        if (datum != null)
+        {
+            print("<color=yellow> You Clicked: " + datum.uid  +" selrow:" + FindRowIndexByUid(datum.uid) +  " Column: " + columnText + "</color>");
+            this.SelectedDatum = datum;
+
+            SelectedUid = datum.uid;
+            SelectedRow = FindRowIndexByUid(datum.uid);
+            SelectedColumn = System.Convert.ToInt32(columnText);
+
+            SelectedAddress = GetAddressAt(SelectedRow);
+            print("You Clicked addr: " + SelectedAddress);
+
+            SelectedPassword =  GetPasswordAt(SelectedRow);
+            print("You Clicked selPwd: " + (string.IsNullOrEmpty(SelectedPassword) ? "" : "****"));
+
+            SelectedName = GetNameAt(SelectedRow);
+
+            if (SelectedColumn == 4)
+            {
+                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 전원을 켭니다.",false);
+                PJLinkManager.Instance.PowerOnProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
+            }
+
+            if (SelectedColumn == 5)
+            {
+                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 전원을 끕니다.", false);
+                PJLinkManager.Instance.PowerOffProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
+            }
+
+            if (SelectedColumn == 6)
+            {   
+                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 전원 상태를 체크 합니다.", false);
+                PJLinkManager.Instance.CheckPowerProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
+            }
+
+            if (SelectedColumn == 7)
+            {
+                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 램프시간을 체크 합니다.", false);
+                PJLinkManager.Instance.QueryLampProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
+            }
+        }
+        else
+        {
+            print("Selection Cleared!");
+
+            SelectedRow = -1;
+            SelectedColumn = -1;
+        }
+    }
+
+    private void OnRowSelected(Datum datum)
+    {
+        print("[OnRowSelected] You Clicked: " + datum.uid + "\n");
+
+        this.SelectedRow = System.Convert.ToInt32(datum.uid);
+
+        for (int i =0; i < datum.elements.Count; i++)
+        {
+            print(datum.elements[i].value);
+        }
+    }
+
+    private void OnHeaderSelected(Column column)
+    {
+        print("[OnHeaderSelected] You Clicked Column: " + column.idx.ToString() + " " + column.headerValue);
+        SelectedColumn = System.Convert.ToInt32(column.idx);
+    }
+    #endregion
+    public void PushRowBottom()
+    {
+        //단계 더이상 추가 불가능
+        if (ProjectorTable.data.Count >= 30)
+        {
+            CMSManager.Instance.elf("", false);
+            return;
+        }
+
+        ProjectorTable.data.Insert(ProjectorTable.data.Count, MakeDatum("empty"));
+
+
+        SyncItemsFromTable();
+        //저장 데이타 적용
+        this.ProjectorTable.data.Clear(true);
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
+        }
+        ProjectorTable.ezq();
+
+        this.SelectedRow = -1;
+
+        //삽입
+        UIOperationControl.Instance.AddActor(ActorType.Projector, this.ProjectorTable.data[this.ProjectorTable.data.Count-1].uid, this.GroupData.itemProjectorDatas[this.GroupData.itemProjectorDatas.Count-1], false);
+
+        UIGroupControl.Instance.erc();
+
+    }
+    public void DeleteRow()
+    {
+        if (ProjectorTable.data.Count == 0)
+        {
+            return;
+        }
+
+        if (SelectedRow != -1)
+        {
+            int rowidx = SelectedRow;
+
+            UIOperationControl.Instance.RemoveActor(ActorType.Projector, this.ProjectorTable.data[rowidx].uid, this.GroupData.itemProjectorDatas[SelectedRow]);
+
+            ProjectorTable.data.exf(rowidx);
+
+            SyncItemsFromTable();
+
+            //저장 데이타 적용
+            this.ProjectorTable.data.Clear(true);
+            for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+            {
+                this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
+            }
+
+            ProjectorTable.ezq();
+
+            this.SelectedRow = -1;
+
+            UIGroupControl.Instance.erc();
+        }
+        else
+        {
+            CMSManager.Instance.elf("", true);
+        }
+    }
+    public void SyncItemsFromTable()
+    {
+        int size = ProjectorTable.data.Count;
+
+        GroupData.itemProjectorDatas = new List<ItemDatum>();
+
+        if (size > 0)
+        {
+            for (int i = 0; i < ProjectorTable.data.Count; i++)
+            {
+                var data = ProjectorTable.data[i];
+
+                ItemDatum therow = new ItemDatum();
+
+                therow.datas = new List<string>();
+
+                therow.isOn = IsItemPowerOn(data._elements[2].value);
+
+
+                for(int j =0; j < data._elements.Count;j++)
+                {
+                    Element celldata = data._elements[j];
+
+                    therow.datas.Add(celldata.value);
+                }
+
+
+                GroupData.itemProjectorDatas.Add(therow);
+            }
+        }
+
+        Debug.Log("[projector] >OnMakeTableData count :" + GroupData.itemProjectorDatas.Count);
+    }
+
+    public void ApplyLoadData()
+    {
+        Debug.Log("<color=yellow> [projector] OnApplyLoadData count :" + GroupData.itemProjectorDatas.Count + "</color>");
+
+        this.ProjectorTable.data.Clear(true);
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
+        }
+    }
+    public bool IsItemPowerOn(string findip)
+    {
+        for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
+        {
+            if (findip == this.GroupData.itemProjectorDatas[i].datas[2])
+            {
+                if (this.GroupData.itemProjectorDatas[i].isOn) return true;   // on
+                return false;  // off
+            }
+        }
+        return false;  // off
+    }
+
+    private Datum MakeDatum(string pfx, int index = 0)
+    {
+        if (pfx == "empty")
+        {
+            Debug.Log("[perojector] pfx :" + pfx + " index:" + index);
+            Datum dm = Datum.Body(Time.realtimeSinceStartup.ToString());
+            dm.uid = (ProjectorTable.data.Count + 1).ToString();
+            dm.elements.Add((ProjectorTable.data.Count + 1).ToString());
+            dm.elements.Add("이름 없음");
+            dm.elements.Add("127.0.0.1");
+            dm.elements.Add("");
+            dm.elements.Add(iconKeys[0]);
+            dm.elements.Add(iconKeys[1]);
+            dm.elements.Add(iconKeys[2]);
+            dm.elements.Add(iconKeys[3]);
+            dm.elements.Add("[전원 꺼짐]");
+            return dm;
+        }
+        else
+        {
+            Debug.Log("[projector list] pfx :" + pfx + " index:" + index + " name:" + GroupData.itemProjectorDatas[index].datas[1]);
+            Datum dm = Datum.Body(Time.realtimeSinceStartup.ToString());
+            dm.uid = index.ToString();
+            dm.elements.Add((ProjectorTable.data.Count + 1).ToString());
+            dm.elements.Add(GroupData.itemProjectorDatas[index].datas[1]);
+            dm.elements.Add(GroupData.itemProjectorDatas[index].datas[2]);
+            dm.elements.Add(GroupData.itemProjectorDatas[index].datas[3]);
+            dm.elements.Add(iconKeys[0]);
+            dm.elements.Add(iconKeys[1]);
+            dm.elements.Add(iconKeys[2]);
+            dm.elements.Add(iconKeys[3]);
+            dm.elements.Add("[전원 꺼짐]");
+            return dm;
+        }
+    }
+
+    private string RandomSprite()
+    {
+        int index = Random.Range(0, iconKeys.Count);
+
+        return iconKeys[index];
+    }
+
+    public bool HasRows()
+    {
+        if (ProjectorTable.data.Count > 0) return true;
+        return false;
+    }
+
+    public string GetPasswordAt(int sindex)
+    {
+        if (sindex < ProjectorTable.data.Count)
+        {
+            for (int i = 0; i < ProjectorTable.data.Count; i++)
+            {
+                if (sindex == i)
+                {
+                    return ProjectorTable.data[i].elements[3].value;
+                }
+            }
+        }
+
+        return "";
+    }
+
+
+    public string GetAddressAt(int sindex)
+    {
+        if (sindex < ProjectorTable.data.Count)
+        {
+            for (int i = 0; i < ProjectorTable.data.Count; i++)
+            {
+                if (sindex == i)
+                {
+                    return ProjectorTable.data[i].elements[2].value;
+                }
+            }
+        }
+
+        return "";
+    }
+    public int FindRowIndexByUid(string sid)
+    {
+        int selidx = -1;
+        for (int i = 0; i < ProjectorTable.data.Count; i++)
+        {
+            if(ProjectorTable.data[i].uid == sid)
+            {
+                selidx = i;
+                break;
+            }
+        }
+
+        return selidx;
+    }
+    public string GetNameAt(int sindex)
+    {
+        if (sindex < ProjectorTable.data.Count)
+        {
+            for (int i = 0; i < ProjectorTable.data.Count; i++)
+            {
+                if (sindex == i)
+                {
+                    return ProjectorTable.data[i].elements[1].value;
+                }
+            }
+        }
+
+        return "";
+    }
+
+    public int GetRowCount()
+    {
+        return ProjectorTable.data.Count;
+    }
+
+    public Datum GetSelectedDatum()
+    {
+        return SelectedDatum;
+    }
+    // ip별로 최근 상태 문자열들
+    private Dictionary<string, string> powerCheckStatus = new Dictionary<string, string>(); // 전원확인
+    private Dictionary<string, string> lampTimeStatus = new Dictionary<string, string>(); // 램프시간
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using System.Collections;
+
+[RequireComponent(typeof(InputField))]
+public class SelectAllOnFocus : MonoBehaviour, ISelectHandler
+{
+    public void OnSelect(BaseEventData a)
+    {
+        if (isActiveAndEnabled)
+        {
+            StartCoroutine(SelectAllNextFrame());
+        }
+    }
+
+    IEnumerator SelectAllNextFrame()
+    {
+        yield return null;
+        var inputField = GetComponent<InputField>();
+        if (inputField == null) yield break;
+
+        inputField.selectionAnchorPosition = 0;
+        inputField.selectionFocusPosition = inputField.text.Length;
+        inputField.caretPosition = inputField.text.Length;
+        inputField.ForceLabelUpdate();
+    }
+}
