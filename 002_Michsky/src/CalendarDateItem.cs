@@ -6,6 +6,6 @@ public class CalendarDateItem : MonoBehaviour
 {
     public void OnDateItemClick()
     {
-        CalendarController.lz.OnDateItemClick(gameObject.GetComponentInChildren<Text>().text);
+        CalendarController.Instance.OnDateItemClick(gameObject.GetComponentInChildren<Text>().text);
     }
 }

@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using OfflineCamper.Scripts.PowerPoint2Texture;
 using SLS.Widgets.Table;
 using TMPro;
 using UIWidgets;
-using UIWidgets.Examples.TableExample;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -91,7 +89,7 @@ public class PCManager : MonoBehaviour
     //생성자 대신 Start() 사용
     IEnumerator Start()
     {
-        while (DataManager.Instance.m_IsLoadComplete == false)
+        while (DataManager.Instance.isDataLoadingComplete == false)
         {
             yield return new WaitForSeconds(0.01f);
         }

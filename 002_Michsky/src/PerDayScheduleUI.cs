@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// [요일] 카드 UI.
-///   · Toggle_PerDay : 요일별 개별 시간   → DataManager.perDayEnabled
-///   · Toggle_Sched  : 스케줄 운영        → runMode (on↔off)
+///   · Toggle_PerDay : 요일별 개별 시간   → DataManager.IsUsingByDay
+///   · Toggle_Sched  : 스케줄 운영        → bSendScheduleMode (on↔off)
 ///   · 요일 칩        : 그 요일 스케줄 사용 여부
 ///   · 공통/요일 시간  : 7요일 × 시작·종료 (hh:mm hour/minute 필드)
 /// 값 = DataManager 의 x1~x7 / 공통 필드.
@@ -129,32 +129,32 @@ public class PerDayScheduleUI : MonoBehaviour
     }
 
     // ===== 모델 접근 (DataManager 의 x1~x7 / 공통) =====
-    void SetDayEnabled(int i, bool v) { var d = DataManager.Instance; switch (i) { case 0: d.chkSch1 = v; break; case 1: d.chkSch2 = v; break; case 2: d.chkSch3 = v; break; case 3: d.chkSch4 = v; break; case 4: d.chkSch5 = v; break; case 5: d.chkSch6 = v; break; case 6: d.chkSch7 = v; break; } }
-    bool GetDayEnabled(int i) { var d = DataManager.Instance; switch (i) { case 0: return d.chkSch1; case 1: return d.chkSch2; case 2: return d.chkSch3; case 3: return d.chkSch4; case 4: return d.chkSch5; case 5: return d.chkSch6; case 6: return d.chkSch7; } return false; }
+    void SetDayEnabled(int i, bool v) { var d = DataManager.Instance; switch (i) { case 0: d.bMon = v; break; case 1: d.bTue = v; break; case 2: d.bWen = v; break; case 3: d.bThr = v; break; case 4: d.bFri = v; break; case 5: d.bSat = v; break; case 6: d.bSun = v; break; } }
+    bool GetDayEnabled(int i) { var d = DataManager.Instance; switch (i) { case 0: return d.bMon; case 1: return d.bTue; case 2: return d.bWen; case 3: return d.bThr; case 4: return d.bFri; case 5: return d.bSat; case 6: return d.bSun; } return false; }
     bool AnyDayEnabled() { for (int i = 0; i < 7; i++) if (GetDayEnabled(i)) return true; return false; }
 
     // ===== 입력 =====
     void OnChipClicked(int i)                 // 요일 칩 = 그 요일 스케줄 사용 여부
     {
         SetDayEnabled(i, !GetDayEnabled(i));
-        if (DataManager.Instance.perDayEnabled) DataManager.Instance.UpdateDayData();
+        if (DataManager.Instance.IsUsingByDay) DataManager.Instance.ChangeDayScheduleData();
         Refresh();
     }
 
     void OnTogglePerDay()                     // 요일별 개별 시간 ON/OFF = Toggle_PerDay
     {
-        bool v = !DataManager.Instance.perDayEnabled;
+        bool v = !DataManager.Instance.IsUsingByDay;
         if (operationControl != null) operationControl.SetPerDayEditMode(v);                                     // UIOperationControl 훅이 같이 갱신
-        else { DataManager.Instance.perDayEnabled = v; DataManager.Instance.UpdateDayData(); }
+        else { DataManager.Instance.IsUsingByDay = v; DataManager.Instance.ChangeDayScheduleData(); }
         Refresh();
     }
 
     void OnToggleSchedRun()                   // 스케줄 운영 ON/OFF = Toggle_Sched (on↔off)
     {
-        bool v = !DataManager.Instance.runMode;
-        if (v && !AnyDayEnabled()) { if (CMSManager.Instance != null) CMSManager.Instance.ShowDialog("", true); Refresh(); return; }   // 켜진 요일 없음
+        bool v = !DataManager.Instance.bSendScheduleMode;
+        if (v && !AnyDayEnabled()) { if (CMSManager.Instance != null) CMSManager.Instance.DialogShow("", true); Refresh(); return; }   // 켜진 요일 없음
         if (operationControl != null) operationControl.isScheduleModeOn = v;
-        DataManager.Instance.runMode = v;
+        DataManager.Instance.bSendScheduleMode = v;
         if (operationControl != null) { if (v) operationControl.StartScheduleMode(); else operationControl.EndScheduleMode(); }
         Refresh();
     }
@@ -165,16 +165,16 @@ public class PerDayScheduleUI : MonoBehaviour
         var tf = isOn ? commonStartField : commonEndField;
         int h = ClampH(tf.hour), m = ClampM(tf.min);
         var d = DataManager.Instance;
-        if (isOn) { d.onStartHour = h; d.onStartMin = m; if (operationControl) { operationControl.startHour = h; operationControl.startMinute = m; } }
-        else      { d.offStartHour = h; d.offStartMin = m; if (operationControl) { operationControl.endHour = h; operationControl.endMinute = m; } }
+        if (isOn) { d.startHour = h; d.startMin = m; if (operationControl) { operationControl.startHour = h; operationControl.startMinute = m; } }
+        else      { d.endHour = h; d.endMin = m; if (operationControl) { operationControl.endHour = h; operationControl.endMinute = m; } }
         Refresh();
     }
 
     void CommitDay(int i, bool isOn)          // 요일 시작/종료
     {
         // hour/minute 실시간 마스킹: 기간 불일치 검사 없이 현재 값을 그대로 커밋.
-        DataManager.Instance.UpdateDayData();
-        var d = DataManager.Instance.days[i];
+        DataManager.Instance.ChangeDayScheduleData();
+        var d = DataManager.Instance.m_dayScheduleDatas[i];
         var tf = isOn ? rowStartFields[i] : rowEndFields[i];
         int h = ClampH(tf.hour), m = ClampM(tf.min);
         if (isOn) { d.startHour = h; d.startMin = m; }
@@ -387,10 +387,10 @@ public class PerDayScheduleUI : MonoBehaviour
     {
         var d = DataManager.Instance;
         if (d == null) return;
-        d.UpdateDayData();
-        bool perDay = d.perDayEnabled;
+        d.ChangeDayScheduleData();
+        bool perDay = d.IsUsingByDay;
         SetToggle(perDayToggleBackground, perDayToggleKnob, perDay, true);                 // Toggle_PerDay
-        SetToggle(schedToggleBackground, schedToggleKnob, d.runMode, true);                // Toggle_Sched
+        SetToggle(schedToggleBackground, schedToggleKnob, d.bSendScheduleMode, true);                // Toggle_Sched
 
         // 요일 칩 (켜짐 = 초록 / 꺼짐 = 회색)
         for (int i = 0; i < 7; i++)
@@ -401,8 +401,8 @@ public class PerDayScheduleUI : MonoBehaviour
         }
 
         // 공통 시간 + 활성 패널 테두리/헤더 강조
-        SetTime(commonStartField, d.onStartHour, d.onStartMin, true, false);
-        SetTime(commonEndField, d.offStartHour, d.offStartMin, true, false);
+        SetTime(commonStartField, d.startHour, d.startMin, true, false);
+        SetTime(commonEndField, d.endHour, d.endMin, true, false);
         if (commonPanelBorder) commonPanelBorder.effectColor = perDay ? Border : Accent;
         if (commonHeaderText) commonHeaderText.color = perDay ? Mute : Accent;
         if (tablePanelBorder) tablePanelBorder.effectColor = perDay ? Accent : Border;
@@ -412,8 +412,8 @@ public class PerDayScheduleUI : MonoBehaviour
         for (int i = 0; i < 7; i++)
         {
             bool on = GetDayEnabled(i);
-            var day = d.days[i];
-            bool diff = day.startHour != d.onStartHour || day.startMin != d.onStartMin || day.endHour != d.offStartHour || day.endMin != d.offStartMin;
+            var day = d.m_dayScheduleDatas[i];
+            bool diff = day.startHour != d.startHour || day.startMin != d.startMin || day.endHour != d.endHour || day.endMin != d.endMin;
             SetToggle(useToggleBackgrounds[i], useToggleKnobs[i], on, true);
 
             if (rowDayLabels[i]) rowDayLabels[i].color = on ? (diff ? Accent : Ink) : Mute;

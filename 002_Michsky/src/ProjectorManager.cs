@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SLS.Widgets.Table;
 using UnityEngine.UI;
-using b.g;
 
 public class ProjectorManager : MonoBehaviour
 {
@@ -52,11 +51,11 @@ public class ProjectorManager : MonoBehaviour
 
     IEnumerator Start()
     {
-        while (!DataManager.kq.pn) {
+        while (!DataManager.Instance.isDataLoadingComplete) {
             yield return new WaitForSeconds(0.01f);
         }
 
-        Bootstrap.exy();
+        Bootstrap._Init();
 
         //구분 등록 및 삭제
         iconSprites = new Dictionary<string, Sprite>();
@@ -70,18 +69,18 @@ public class ProjectorManager : MonoBehaviour
         iconSprites.Add("7", SelectionIcon7);
         iconKeys = new List<string>(iconSprites.Keys);
 
-        ProjectorTable.eyv();
-        ProjectorTable.eyx("번호", "no", -1);
-        ProjectorTable.eyz((Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange(datum, column, oldValue, newValue), "등록명", "name", 150);
-        ProjectorTable.eyz((Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange2(datum, column, oldValue, newValue), "ip주소", "ip address", 100);
-        ProjectorTable.eyz((Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange3(datum, column, oldValue, newValue), "접속암호", "password", 70);
-        ProjectorTable.ezb("전원 ON", "power on", 32, 32);
-        ProjectorTable.ezb("전원 OFF", "power off", 32, 32);
-        ProjectorTable.ezb("전원 확인", "power check", 32, 32);
-        ProjectorTable.ezb("램프 시간", "lamp time", 32, 32);
-        ProjectorTable.eyx("통신 상태", "comm status", 150);
+        ProjectorTable.SetColumns();
+        ProjectorTable.AddHeaderValue("번호", "no", -1, -1);
+        ProjectorTable.AddHeaderValue("등록명", "name", 150, -1, (Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange(datum, column, oldValue, newValue));
+        ProjectorTable.AddHeaderValue("ip주소", "ip address", 100, -1, (Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange2(datum, column, oldValue, newValue));
+        ProjectorTable.AddHeaderValue("접속암호", "password", 70, -1, (Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange3(datum, column, oldValue, newValue));
+        ProjectorTable.AddHeaderIcon("전원 ON", "power on", 32, 32);
+        ProjectorTable.AddHeaderIcon("전원 OFF", "power off", 32, 32);
+        ProjectorTable.AddHeaderIcon("전원 확인", "power check", 32, 32);
+        ProjectorTable.AddHeaderIcon("램프 시간", "lamp time", 32, 32);
+        ProjectorTable.AddHeaderValue("통신 상태", "comm status", 150, -1);
 
-        ProjectorTable.ezf((datum, column) => OnTableSelected(datum, column), iconSprites, false);
+        ProjectorTable.SetTable(_clickRow: (datum, column) => OnTableSelected(datum, column), _HeaderIconDict: iconSprites, _canChangeToggle: false);
     }
     public void ReloadTable()
     {
@@ -105,7 +104,7 @@ public class ProjectorManager : MonoBehaviour
 
         RefreshAllCommStatus();
 
-        ProjectorTable.ezq();
+        ProjectorTable.UpdateContents();
     }
 
     public void OnFrameUpdate()
@@ -115,7 +114,7 @@ public class ProjectorManager : MonoBehaviour
 
     public void RefreshTableView()
     {
-        ProjectorTable.ezq();
+        ProjectorTable.UpdateContents();
     }
 
   
@@ -129,7 +128,7 @@ public class ProjectorManager : MonoBehaviour
        
         SyncItemsFromTable();
 
-        UIGroupControl.Instance.erc();
+        UIGroupControl.Instance.OnDirtySave();
     }
 
     private void OnInputFieldChange2(Datum datum, Column column, string oldValue, string newValue)
@@ -167,7 +166,7 @@ public class ProjectorManager : MonoBehaviour
         }
         else
         {
-            CMSManager.Instance.elf("", true);
+            CMSManager.Instance.DialogShow("", true);
         }
     }
     public void MoveRowUp(int index)
@@ -235,7 +234,7 @@ public class ProjectorManager : MonoBehaviour
 
     public void RefreshRowStatuses()
     {
-        if (UIGroupControl.Instance.xi == "-1" || UIGroupControl.Instance.xi == "")
+        if (UIGroupControl.Instance.SelectedGroupId == "-1" || UIGroupControl.Instance.SelectedGroupId == "")
             return;
 
         Debug.Log("####### > projector OnRefreshData");
@@ -267,7 +266,7 @@ public class ProjectorManager : MonoBehaviour
     public void OnCommandResultStatus(int row, ProjectorMessageType type, string m)
     {
         Debug.Log("[OnCommandResultStatus] row :  " + row.ToString() + " type :" + type.ToString() + " msg:" + m);
-        if (UIGroupControl.Instance.xi == "-1" || UIGroupControl.Instance.xi == "")
+        if (UIGroupControl.Instance.SelectedGroupId == "-1" || UIGroupControl.Instance.SelectedGroupId == "")
             return;
 
         for (int i = 0; i < ProjectorTable.data.Count; ++i)
@@ -291,7 +290,7 @@ public class ProjectorManager : MonoBehaviour
                 }
 
 
-                if (type == ProjectorMessageType.PowerSet)
+                if (type == ProjectorMessageType.Power)
                 {
                     StatusMessages[1] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
                 }
@@ -379,8 +378,8 @@ public class ProjectorManager : MonoBehaviour
     //전원 상태 on/off 찾기
     private bool IsOnByIp(string ip)
     {
-        if (DataManager.kq == null) return false;
-        var item = DataManager.kq.emb(ip);
+        if (DataManager.Instance == null) return false;
+        var item = DataManager.Instance.GetItemDatum(ip);
         return item != null && item.isOn;
     }
 
@@ -412,25 +411,25 @@ public class ProjectorManager : MonoBehaviour
 
             if (SelectedColumn == 4)
             {
-                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 전원을 켭니다.",false);
+                CMSManager.Instance.DialogShow(SelectedName + " 의 프로젝터 전원을 켭니다.",false);
                 PJLinkManager.Instance.PowerOnProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
             }
 
             if (SelectedColumn == 5)
             {
-                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 전원을 끕니다.", false);
+                CMSManager.Instance.DialogShow(SelectedName + " 의 프로젝터 전원을 끕니다.", false);
                 PJLinkManager.Instance.PowerOffProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
             }
 
             if (SelectedColumn == 6)
             {   
-                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 전원 상태를 체크 합니다.", false);
+                CMSManager.Instance.DialogShow(SelectedName + " 의 프로젝터 전원 상태를 체크 합니다.", false);
                 PJLinkManager.Instance.CheckPowerProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
             }
 
             if (SelectedColumn == 7)
             {
-                CMSManager.Instance.elf(SelectedName + " 의 프로젝터 램프시간을 체크 합니다.", false);
+                CMSManager.Instance.DialogShow(SelectedName + " 의 프로젝터 램프시간을 체크 합니다.", false);
                 PJLinkManager.Instance.QueryLampProjector(SelectedRow, SelectedAddress, SelectedPassword, "-1");
             }
         }
@@ -466,7 +465,7 @@ public class ProjectorManager : MonoBehaviour
         //단계 더이상 추가 불가능
         if (ProjectorTable.data.Count >= 30)
         {
-            CMSManager.Instance.elf("", false);
+            CMSManager.Instance.DialogShow("", false);
             return;
         }
 
@@ -480,14 +479,14 @@ public class ProjectorManager : MonoBehaviour
         {
             this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
         }
-        ProjectorTable.ezq();
+        ProjectorTable.UpdateContents();
 
         this.SelectedRow = -1;
 
         //삽입
         UIOperationControl.Instance.AddActor(ActorType.Projector, this.ProjectorTable.data[this.ProjectorTable.data.Count-1].uid, this.GroupData.itemProjectorDatas[this.GroupData.itemProjectorDatas.Count-1], false);
 
-        UIGroupControl.Instance.erc();
+        UIGroupControl.Instance.OnDirtySave();
 
     }
     public void DeleteRow()
@@ -503,7 +502,7 @@ public class ProjectorManager : MonoBehaviour
 
             UIOperationControl.Instance.RemoveActor(ActorType.Projector, this.ProjectorTable.data[rowidx].uid, this.GroupData.itemProjectorDatas[SelectedRow]);
 
-            ProjectorTable.data.exf(rowidx);
+            ProjectorTable.data.RemoveAt(rowidx);
 
             SyncItemsFromTable();
 
@@ -514,15 +513,15 @@ public class ProjectorManager : MonoBehaviour
                 this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
             }
 
-            ProjectorTable.ezq();
+            ProjectorTable.UpdateContents();
 
             this.SelectedRow = -1;
 
-            UIGroupControl.Instance.erc();
+            UIGroupControl.Instance.OnDirtySave();
         }
         else
         {
-            CMSManager.Instance.elf("", true);
+            CMSManager.Instance.DialogShow("", true);
         }
     }
     public void SyncItemsFromTable()

@@ -176,7 +176,7 @@ public class UIMediaPlayerControl : MonoBehaviour
         int select_netid = DataManager.Instance.OnSelectPlayer(_data, hardwareid);
         if (select_netid != -1)
         {
-            if (FileStreamingServer.Instance.seedstatus == eSend.Sending)
+            if (FileStreamingServer.Instance.seedstatus == TransferState.Sending)
             {
                 CMSManager.Instance.OnPrintlog("", true);
             }

@@ -6,7 +6,6 @@ using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Serialization;
-using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -1105,7 +1104,7 @@ public class UIOperationControl : MonoBehaviour
         UnityEngine.Debug.Log(">OnDelActor type: " + _type.ToString() + " data uid:" + _uid);
         for (int i = 0; i < ActorItems.Count; i++)
         {
-            if (ActorItems[i].refUnitUid == _uid)
+            if (ActorItems[i].type == _type && ActorItems[i].refUnitUid == itemDatum.datas[0])
             {
                 Destroy(ActorItems[i].gameObject);
                 ActorItems.RemoveAt(i);

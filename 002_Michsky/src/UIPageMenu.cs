@@ -116,12 +116,12 @@ public class UIMenu : MonoBehaviour
 
 	public void OnCLickProjectors()
     {
-		Instance.OnClickLeftMenu((int)MenuState.ProjectorConrol, 0);
+		Instance.OnClickLeftMenu((int)MenuState.ProjectorControl, 0);
     }
 
 	public void OnCLickPCs()
 	{
-		Instance.OnClickLeftMenu((int)MenuState.Pc_Control, 0);
+		Instance.OnClickLeftMenu((int)MenuState.PcControl, 0);
 	}
 	public void OnClickExitProjectors()
     {
@@ -175,13 +175,13 @@ public class UIMenu : MonoBehaviour
 			case MenuState.ScheduleSetting:
 				OnExitScheduleSetting();
 				break;
-			case MenuState.Group_Control:
+			case MenuState.GroupControl:
 				OnExitGroupControl();
 				break;
-			case MenuState.ProjectorConrol:
+			case MenuState.ProjectorControl:
 				OnExitProjectorControl();
                 break;
-            case MenuState.Pc_Control:
+            case MenuState.PcControl:
                 OnExitPCControl();
                 break;
             case MenuState.Setting:
@@ -203,13 +203,13 @@ public class UIMenu : MonoBehaviour
 			case MenuState.ScheduleSetting:
 				OnEnterScheduleSetting();
 				break;
-			case MenuState.Group_Control:
+			case MenuState.GroupControl:
 				OnEnterGroupControl();
                 break;
-            case MenuState.ProjectorConrol:
+            case MenuState.ProjectorControl:
 				OnEnterProjectorControl();
                 break;
-            case MenuState.Pc_Control:
+            case MenuState.PcControl:
                 OnEnterPCControl();
                 break;
 			case MenuState.Setting:

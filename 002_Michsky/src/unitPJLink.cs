@@ -126,7 +126,7 @@ public class unitPJLink : MonoBehaviour
                         itemDtm.isOn = false;
                         Debug.Log("[force off]########> isOFF: " + itemDtm.isOn.ToString() + " index :" + this.index.ToString() + " selProjectorIPAddress:" + selProjectorIPAddress);
                         UIGroupControl.Instance.SelectProjector();
-                        ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.Power, "Projector force OK!");
+                        ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.Power, "Projector force OK!");
                     }
 
                 }
@@ -139,7 +139,7 @@ public class unitPJLink : MonoBehaviour
                         itemDtm.isOn = true;
                         Debug.Log("[ force on]########> isON: " + itemDtm.isOn.ToString() + " index :" + this.index.ToString() + " selProjectorIPAddress:" + selProjectorIPAddress);
                         UIGroupControl.Instance.SelectProjector();
-                        ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.Power, "Projector force OK!");
+                        ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.Power, "Projector force OK!");
                     }
 
                 }
@@ -213,8 +213,9 @@ public class unitPJLink : MonoBehaviour
                     SocketTcp.Close();
                     Debug.Log("result ==> Projector IP address not found");
                     isRunCommand = false;
-                    ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.Power, "IP address not found");
+                    ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.Power, "IP address not found");
                     isConnect = false;
+                    q_send.Dequeue();
                     return false;
                 }
 
@@ -863,7 +864,7 @@ public class unitPJLink : MonoBehaviour
                             {
                                 itemDtm.isOn = true;
                                 UIGroupControl.Instance.SelectProjector();
-                                ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.Power, sRes);
+                                ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.Power, sRes);
                             }
                         }
                     }
@@ -876,7 +877,7 @@ public class unitPJLink : MonoBehaviour
                             {
                                 itemDtm.isOn = false;
                                 UIGroupControl.Instance.SelectProjector();
-                                ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.Power, sRes);
+                                ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.Power, sRes);
                             }
                         }
                     }
@@ -899,7 +900,7 @@ public class unitPJLink : MonoBehaviour
                             }
                         }
                         UIGroupControl.Instance.SelectProjector();
-                        ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.PowerCheck, sRes);
+                        ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.PowerCheck, sRes);
                     }
                     #endregion
                     break;
@@ -1050,8 +1051,8 @@ public class unitPJLink : MonoBehaviour
 
                     // The lamp result is only shown when this unit's group is the one currently
                     // selected in the view.
-                    if(UIGroupControl.Instance.SelectedGroup == selGroup)
-                          ProjectorManager.Instance.SetCommandResult(selProjectorRow, ProjectorMessageType.Lamp, sRes);
+                    if(UIGroupControl.Instance.SelectedGroupId == selGroup)
+                          ProjectorManager.Instance.SetCommandResult(selProjectorIPAddress, ProjectorMessageType.Lamp, sRes);
                     #endregion
                     break;
                 case "INST":

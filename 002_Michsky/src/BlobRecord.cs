@@ -1,0 +1,4 @@
+public class BlobRecord
+{
+    public int ID;
+}

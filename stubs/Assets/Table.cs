@@ -1,0 +1,86 @@
+// Stands in for the SLS table widget (SLS.Widgets.Table): keeps columns and rows and calls the click and
+// edit callbacks; ClickCell/EditCell are the host side of a click or an edit on a cell (nothing is drawn).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace SLS.Widgets.Table
+{
+    public class Element
+    {
+        public string value;
+    }
+
+    public class ElementList : List<Element>
+    {
+        public void Add(string value) { Add(new Element { value = value }); }
+    }
+
+    public class Datum
+    {
+        public string uid;
+        public ElementList elements = new ElementList();
+        public ElementList _elements { get { return elements; } }
+
+        public static Datum Body(string uid) { return new Datum { uid = uid }; }
+    }
+
+    public class DatumList : List<Datum>
+    {
+        public void Clear(bool b) { Clear(); }
+    }
+
+    public class Column
+    {
+        public int idx;
+        public string headerValue;
+        public string key;
+        public bool isIcon;
+        public Action<Datum, Column, string, string> onInputFieldChange;
+    }
+
+    public class Table : MonoBehaviour
+    {
+        public DatumList data = new DatumList();
+        public List<Column> columns = new List<Column>();
+        public Dictionary<string, Sprite> headerIconDict;
+        public bool canChangeToggle;
+        Action<Datum, Column> clickRow;
+
+        public void SetColumns() { columns.Clear(); }
+
+        public void AddHeaderValue(string header, string key, int minWidth, int maxWidth, Action<Datum, Column, string, string> onInputFieldChange = null)
+        {
+            columns.Add(new Column { idx = columns.Count, headerValue = header, key = key, onInputFieldChange = onInputFieldChange });
+        }
+
+        // Icon column: a cell holds a key of the icon dictionary.
+        public void AddHeaderIcon(string header, string key, int width, int height)
+        {
+            columns.Add(new Column { idx = columns.Count, headerValue = header, key = key, isIcon = true });
+        }
+
+        public void SetTable(Action<Datum, Column> _clickRow = null, Dictionary<string, Sprite> _HeaderIconDict = null, bool _canChangeToggle = true)
+        {
+            clickRow = _clickRow;
+            headerIconDict = _HeaderIconDict;
+            canChangeToggle = _canChangeToggle;
+        }
+
+        public void UpdateContents() { }
+
+        // A click on a cell; a negative row clears the selection (the callback gets a null Datum).
+        public void ClickCell(int row, int col)
+        {
+            if (clickRow != null) clickRow(row < 0 ? null : data[row], col < 0 ? null : columns[col]);
+        }
+
+        public void EditCell(int row, int col, string newValue)
+        {
+            Datum d = data[row];
+            string oldValue = d.elements[col].value;
+            d.elements[col].value = newValue;
+            if (columns[col].onInputFieldChange != null) columns[col].onInputFieldChange(d, columns[col], oldValue, newValue);
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// The media page and the file streaming server, on loopback with the site's stand-in player.
+public class MediaTests : IDisposable
+{
+    readonly string dir = Directory.CreateTempSubdirectory("media-").FullName;
+    readonly ConcurrentQueue<PacketCommand> got = new ConcurrentQueue<PacketCommand>();
+    SitePlayer player;
+
+    public MediaTests()
+    {
+        FrameDriver.Reset();
+        Application.dataPath = Path.Combine(dir, "Data");
+        HostScreen.Build();
+        Assert.True(Run(() => UIOperationControl.Instance.isLoaded));
+    }
+
+    public void Dispose()
+    {
+        player?.Close();
+        FrameDriver.Reset();
+        Directory.Delete(dir, true);
+    }
+
+    static bool Run(Func<bool> until, float seconds = 5f) => FrameDriver.RunUntil(until, seconds, realTime: true);
+    static UIMediaPlayerControl Ui => UIMediaPlayerControl.Instance;
+    static int Notices => Debug.Lines.Count(l => l == "[Warning] >log: ");
+
+    // the stand-in player PC1 with its download folder, registered and shown as row 0
+    void Join()
+    {
+        player = new SitePlayer("PC1", "127.0.0.1", "00:11:22:33:44:55", "0");
+        new PlayerFiles(player, Path.Combine(dir, "received"));
+        player.Received += (c, a) => got.Enqueue(c);
+        player.Connect(ORTCPMultiServer.Instance.port);
+        Assert.True(Run(() => MediaPlayerManager.Instance.PlayerTable.data.Count == 1 && got.Contains(PacketCommand.S2C_ScheduleInfo)));
+        got.Clear();
+    }
+
+    void Click(int col) => MediaPlayerManager.Instance.PlayerTable.ClickCell(0, col);
+
+    byte[] Content(string name, int size)
+    {
+        Directory.CreateDirectory(Path.Combine(dir, "contents", "PC1"));
+        var bytes = new byte[size];
+        new System.Random(size).NextBytes(bytes);
+        File.WriteAllBytes(Path.Combine(dir, "contents", "PC1", name), bytes);
+        return bytes;
+    }
+
+    [Fact]
+    public void PlayAndStopReachThePlayer()
+    {
+        Join();
+        Click(3);
+        Ui.OnAllQuery_STop();
+        Assert.True(Run(() => got.Count == 2));
+        Assert.Equal(new[] { PacketCommand.S2C_Play, PacketCommand.S2C_Stop }, got);
+        Assert.True(Run(() => MediaPlayerManager.Instance.PlayerTable.data[0].elements[8].value == "Stop"));
+    }
+
+    [Fact]
+    public void UnknownPlayerIsRefusedAndNothingSent()
+    {
+        Join();
+        int notices = Notices;
+        Ui.OnQueryPlay(0, "PC2", "");
+        Assert.Equal(notices + 1, Notices);
+        FrameDriver.RunFor(0.3f, realTime: true);
+        Assert.Empty(got);
+    }
+
+    [Fact]
+    public void TwoFilesArriveWithProgressAndThePageResets()
+    {
+        byte[] a = Content("a.bin", 300000), b = Content("b.txt", 10);
+        Join();
+        Ui.OnEnterMenu();
+        Click(5);
+        string shown = "";
+        Assert.True(Run(() => { shown = Ui.ProgressText.text == "" ? shown : Ui.ProgressText.text; return !Ui.IsFileSending; }));
+        Assert.EndsWith("/2", shown);
+        Assert.Equal(a, File.ReadAllBytes(Path.Combine(dir, "received", "a.bin")));
+        Assert.Equal(b, File.ReadAllBytes(Path.Combine(dir, "received", "b.txt")));
+        Assert.Equal((1f, 2, 2), (Ui.CurrentPlayer.uplodProgress, Ui.CurrentPlayer.curfile, Ui.CurrentPlayer.filecount));
+        Assert.Equal(TransferState.Stop, FileStreamingServer.Instance.seedstatus);
+        Assert.Equal((0, ""), (Ui.FileProgressBar.Value, Ui.ProgressText.text));
+    }
+
+    [Fact]
+    public void SecondSendIsRefusedWhileTheFirstRuns()
+    {
+        Content("a.bin", 1000);
+        Join();
+        Ui.OnEnterMenu();
+        Click(5);
+        Assert.True(Run(() => FileStreamingServer.Instance.seedstatus == TransferState.Sending));
+        int notices = Notices;
+        Click(5);
+        Assert.Equal(notices + 1, Notices);
+        Assert.True(Run(() => !Ui.IsFileSending));
+        Assert.Single(got, PacketCommand.S2C_FileTransInfo);
+    }
+
+    [Fact]
+    public void FolderScanAndSendListPerPlayer()
+    {
+        Content("b.txt", 1);
+        Content("a.bin", 1);
+        Directory.CreateDirectory(Path.Combine(dir, "contents", "Empty"));
+        foreach (string name in new[] { "PC1", "Empty", "Missing" })
+            DataManager.Instance.listPlayerInfo.Add(new PlayerInfo { playerName = name });
+        MediaPlayerManager.Instance.OnProcessFileListByDirectory();
+        Assert.Equal(("a.bin#b.txt", 2), (Ui.GetSendFilesJoined("PC1"), Ui.GetSendFileCount("PC1")));
+        foreach (string name in new[] { "Empty", "Missing", "Unknown" })
+            Assert.Equal(("", 0), (Ui.GetSendFilesJoined(name), Ui.GetSendFileCount(name)));
+
+        MediaPlayerManager.Instance.PlayerTable.ClickCell(2, 0);
+        Ui.OnUpRow();
+        Assert.Equal("Missing", MediaPlayerManager.Instance.OnQueryCS_name(1));
+    }
+
+    [Fact]
+    public void ServerTestCaseLogsConnectAndDisconnect()
+    {
+        new GameObject("ServerTestCase").AddComponent<ServerTestCase>();
+        FrameDriver.Step(0.02f);
+        var client = new TcpClient("127.0.0.1", 14242);
+        Assert.True(Run(() => Debug.Lines.Contains("[Log] Client connected")));
+        client.Close();
+        Assert.True(Run(() => Debug.Lines.Contains("[Log] Client disconnected")));
+    }
+}
