@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -11,7 +12,7 @@ public class MediaTests : IDisposable
 {
     readonly string dir = Directory.CreateTempSubdirectory("media-").FullName;
     readonly ConcurrentQueue<PacketCommand> got = new ConcurrentQueue<PacketCommand>();
-    SitePlayer player;
+    readonly List<SitePlayer> players = new List<SitePlayer>();
 
     public MediaTests()
     {
@@ -23,7 +24,7 @@ public class MediaTests : IDisposable
 
     public void Dispose()
     {
-        player?.Close();
+        players.ForEach(p => p.Close());
         FrameDriver.Reset();
         Directory.Delete(dir, true);
     }
@@ -32,25 +33,26 @@ public class MediaTests : IDisposable
     static UIMediaPlayerControl Ui => UIMediaPlayerControl.Instance;
     static int Notices => Debug.Lines.Count(l => l == "[Warning] >log: ");
 
-    // the stand-in player PC1 with its download folder, registered and shown as row 0
-    void Join()
+    // a stand-in player (PC1 first) with its download folder, registered and shown as the next row
+    void Join(string name = "PC1")
     {
-        player = new SitePlayer("PC1", "127.0.0.1", "00:11:22:33:44:55", "0");
+        var player = new SitePlayer(name, "127.0.0.1", "00:11:22:33:44:55", "0");
+        players.Add(player);
         new PlayerFiles(player, Path.Combine(dir, "received"));
         player.Received += (c, a) => got.Enqueue(c);
         player.Connect(ORTCPMultiServer.Instance.port);
-        Assert.True(Run(() => MediaPlayerManager.Instance.PlayerTable.data.Count == 1 && got.Contains(PacketCommand.S2C_ScheduleInfo)));
+        Assert.True(Run(() => MediaPlayerManager.Instance.PlayerTable.data.Count == players.Count && got.Contains(PacketCommand.S2C_ScheduleInfo)));
         got.Clear();
     }
 
     void Click(int col) => MediaPlayerManager.Instance.PlayerTable.ClickCell(0, col);
 
-    byte[] Content(string name, int size)
+    byte[] Content(string name, int size, string player = "PC1")
     {
-        Directory.CreateDirectory(Path.Combine(dir, "contents", "PC1"));
+        Directory.CreateDirectory(Path.Combine(dir, "contents", player));
         var bytes = new byte[size];
         new System.Random(size).NextBytes(bytes);
-        File.WriteAllBytes(Path.Combine(dir, "contents", "PC1", name), bytes);
+        File.WriteAllBytes(Path.Combine(dir, "contents", player, name), bytes);
         return bytes;
     }
 
@@ -106,6 +108,23 @@ public class MediaTests : IDisposable
         Assert.Equal(notices + 1, Notices);
         Assert.True(Run(() => !Ui.IsFileSending));
         Assert.Single(got, PacketCommand.S2C_FileTransInfo);
+    }
+
+    [Fact]
+    public void AllFileSendServesEachPlayerInTurn()
+    {
+        byte[] a = Content("a.bin", 2000), b = Content("b.txt", 10, "PC2");
+        Join();
+        Join("PC2");
+        int endsBeforeSecond = -1;
+        players[1].Received += (c, f) => { if (c == PacketCommand.S2C_FileTransInfo) endsBeforeSecond = Debug.Lines.Count(l => l.Contains("file send end")); };
+        Ui.OnEnterMenu();
+        Ui.OnAllQuery_FileSend();
+        Assert.True(Run(() => Debug.Lines.Any(l => l.Contains("File All send name :PC2 end"))));
+        Assert.Equal(1, endsBeforeSecond);
+        Assert.Equal(a, File.ReadAllBytes(Path.Combine(dir, "received", "a.bin")));
+        Assert.Equal(b, File.ReadAllBytes(Path.Combine(dir, "received", "b.txt")));
+        Assert.Equal((false, 0, ""), (Ui.IsFileSending, Ui.FileProgressBar.Value, Ui.ProgressText.text));
     }
 
     [Fact]

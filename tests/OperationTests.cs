@@ -233,6 +233,8 @@ public class OperationTests
         var lic = UnityEngine.Object.FindObjectOfType<LicenseActivation>();
         Assert.Equal(1, Count("License registration required!"));
         Assert.Equal("키 생성 에러", lic.LicenseKeyInput.text);
+        lic.OnRegistLicense();
+        Assert.True(lic.RegistrationPanel.activeSelf);
         lic.SerialInputField.text = "ABCD-1234";
         lic.OnReistSerial();
         Assert.Equal("License - NOT VALID!", lic.ResultText.text);
@@ -241,5 +243,21 @@ public class OperationTests
         Assert.False(Application.QuitRequested);
         FrameDriver.RunFor(10.5f, 0.5f);
         Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void LicenceDialog_OpensAndClosingItUnverifiedQuits()
+    {
+        Boot();
+        bool? result = null;
+        SerialNumber_Dialog.ShowDialog("Licence", "", onVerify: v => result = v);
+        FrameDriver.Step(0.02f);
+        Assert.Equal(1, Count("license status : False"));
+        var dialog = UnityEngine.Object.FindObjectOfType<SerialNumber_Dialog>();
+        dialog.Close();
+        Assert.Equal((null, false), (result, Application.QuitRequested));
+        UnityEngine.Object.Destroy(dialog.gameObject);
+        FrameDriver.Step(0.02f);
+        Assert.Equal((false, true), (result, Application.QuitRequested));
     }
 }

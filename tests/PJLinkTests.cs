@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -152,5 +153,34 @@ public class PJLinkTests : IDisposable
             analyze.Invoke(unit, new object[] { reply + "\r" });
             Assert.Contains(Debug.Lines, l => l.Contains(result));
         }
+    }
+
+    [Fact]
+    public void ProjectorListAddDeleteMoveEditKeptAfterRestart()
+    {
+        Screen("127.0.0.31", "", "127.0.0.32", "", "127.0.0.33", "pw");
+        var pm = ProjectorManager.Instance;
+        UIMenu.Instance.OnCLickProjectors();
+        for (int i = 0; i < 3; i++) pm.ProjectorTable.EditCell(i, 1, "P" + i);
+        Debug.ClearLines();
+        pm.DeleteRow();   // nothing selected: the alert
+        Assert.Contains("[Warning] >dialog: ", Debug.Lines);
+        Assert.Equal(3, pm.GetRowCount());
+        Click(0, 1);
+        pm.DeleteRow();
+        Click(1, 1);
+        pm.MoveSelectedRow(true);
+        UIMenu.Instance.OnClickExitProjectors();   // the page's exit hook saves the group
+
+        Screen();
+        string Row(int r) => string.Join(",", ProjectorManager.Instance.ProjectorTable.data[r].elements.Take(4).Select(e => e.value));
+        Assert.Equal(2, ProjectorManager.Instance.GetRowCount());
+        Assert.Equal(("1,P2,127.0.0.33,pw", "2,P1,127.0.0.32,"), (Row(0), Row(1)));
+        Click(0, 1);
+        ProjectorManager.Instance.MoveSelectedRow(false);
+        Assert.Equal(("1,P1,127.0.0.32,", "2,P2,127.0.0.33,pw"), (Row(0), Row(1)));
+        for (int i = 0; i < 29; i++) ProjectorManager.Instance.PushRowBottom();
+        Assert.Equal(30, ProjectorManager.Instance.GetRowCount());   // the 29th add is refused with a plain notice
+        Assert.Equal("[Log] >dialog: ", Debug.Lines.Last());
     }
 }

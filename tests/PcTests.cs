@@ -235,4 +235,40 @@ public class PcTests : IDisposable
         Assert.Equal(2, ids.Distinct().Count());
         Assert.DoesNotContain(1, ids);   // A's first id
     }
+
+    [Fact]
+    public void PcListAddDeleteMoveEditKeptAfterRestart()
+    {
+        var pc = PCManager.Instance;
+        UIMenu.Instance.OnCLickPCs();
+        for (int i = 0; i < 3; i++)
+        {
+            pc.PushRowBottom();
+            pc.DeviceTable.EditCell(i, 1, "PC" + i);
+            pc.DeviceTable.EditCell(i, 2, "00:00:00:00:00:0" + i);
+            pc.DeviceTable.EditCell(i, 3, "127.0.0." + (i + 1));
+        }
+        Debug.ClearLines();
+        pc.DeleteRow();   // nothing selected: the alert
+        Assert.Contains("[Warning] >dialog: ", Debug.Lines);
+        Assert.Equal(3, pc.GetRowCount());
+        pc.DeviceTable.ClickCell(0, 1);
+        pc.DeleteRow();
+        pc.DeviceTable.ClickCell(1, 1);
+        pc.MoveSelectedRow(true);
+        UIMenu.Instance.OnClickExitPCs();   // the page's exit hook saves the group
+
+        FrameDriver.Reset();
+        HostScreen.Build();
+        var t = PCManager.Instance.DeviceTable;
+        Assert.True(Run(() => UIOperationControl.Instance.isLoaded && t.data.Count == 2));
+        string Row(int r) => string.Join(",", t.data[r].elements.Take(4).Select(e => e.value));
+        Assert.Equal(("1,PC2,00:00:00:00:00:02,127.0.0.3", "2,PC1,00:00:00:00:00:01,127.0.0.2"), (Row(0), Row(1)));
+        t.ClickCell(0, 1);
+        PCManager.Instance.MoveSelectedRow(false);
+        Assert.Equal(("1,PC1,00:00:00:00:00:01,127.0.0.2", "2,PC2,00:00:00:00:00:02,127.0.0.3"), (Row(0), Row(1)));
+        for (int i = 0; i < 11; i++) PCManager.Instance.PushRowBottom();
+        Assert.Equal(12, t.data.Count);   // the 11th add is refused with a plain notice
+        Assert.Equal("[Log] >dialog: ", Debug.Lines.Last());
+    }
 }

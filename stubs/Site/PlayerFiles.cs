@@ -37,21 +37,29 @@ public class PlayerFiles
     void Download(int port)
     {
         Directory.CreateDirectory(folder);
-        using (var tcp = new TcpClient("127.0.0.1", port))
+        try
         {
-            var r = new BinaryReader(tcp.GetStream());
-            for (int i = 0; i < count; i++)
+            using (var tcp = new TcpClient("127.0.0.1", port))
             {
-                string[] head = Encoding.UTF8.GetString(r.ReadBytes(r.ReadInt32())).Split('|');
-                long left = long.Parse(head[1]);
-                using (var fs = File.Create(Path.Combine(folder, head[0])))
-                    while (left > 0)
-                    {
-                        byte[] b = r.ReadBytes(r.ReadInt32());
-                        fs.Write(b, 0, b.Length);
-                        left -= b.Length;
-                    }
+                var r = new BinaryReader(tcp.GetStream());
+                for (int i = 0; i < count; i++)
+                {
+                    string[] head = Encoding.UTF8.GetString(r.ReadBytes(r.ReadInt32())).Split('|');
+                    long left = long.Parse(head[1]);
+                    using (var fs = File.Create(Path.Combine(folder, head[0])))
+                        while (left > 0)
+                        {
+                            byte[] b = r.ReadBytes(r.ReadInt32());
+                            fs.Write(b, 0, b.Length);
+                            left -= b.Length;
+                        }
+                }
             }
+        }
+        catch (System.Exception e) when (e is IOException || e is SocketException)
+        {
+            System.Console.WriteLine("[player] download broken: " + e.Message);
+            return;
         }
         player.Send(PacketCommand.C2S_FileDownEnd);
     }
