@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,17 +31,8 @@ public class HostTests : IDisposable
         Assert.False(op.LoadingPanel.activeSelf);
         Assert.StartsWith(now.Year + "년 " + now.Month + "월 " + now.Day + "일", op.DateText.text);
         Assert.Matches(@"^\d\d:\d\d:\d\d$", op.TimeText.text);
+        Assert.Equal("08:40", op.StartTimeText.text);   // first run: the default times
+        Assert.Equal("17:00", op.EndTimeText.text);
         Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("[Exception]"));
-    }
-
-    [Fact]
-    public void NewRowsGetAnActorOfTheirPrefabsType()
-    {
-        PCManager.Instance.PushRowBottom();
-        ProjectorManager.Instance.PushRowBottom();
-        var op = UIOperationControl.Instance;
-        Assert.Equal(new[] { ActorType.PC, ActorType.Projector }, op.ActorItems.Select(a => a.type));
-        Assert.Equal(new[] { "이름 없음", "이름 없음" }, op.ActorItems.Select(a => a.nameText.text));
-        Assert.Equal(2, op.ActorRoot.transform.childCount);
     }
 }

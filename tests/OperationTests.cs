@@ -30,17 +30,6 @@ public class OperationTests
     static void Edit(InputField f, string v) { f.text = v; f.onEndEdit.Invoke(v); }
 
     [Fact]
-    public void Start_LoadsTheDataAndClosesTheLoadingPanel()
-    {
-        Boot();
-        Assert.False(Op.LoadingPanel.activeSelf);
-        Assert.Contains(DateTime.Now.Year + "년", Op.DateText.text);
-        Assert.Equal("08:40", Op.StartTimeText.text);
-        Assert.Equal("17:00", Op.EndTimeText.text);
-        Assert.Equal(0, Count("[Exception]"));
-    }
-
-    [Fact]
     public void Switches_SetTheFlags_ScheduleRefusedWithoutADay()
     {
         Boot();

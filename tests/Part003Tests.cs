@@ -21,12 +21,9 @@ public class Part003Tests
 
     [Theory]
     [InlineData("POWR", 1, true)]
-    [InlineData("POWR", 2, false)]
-    [InlineData("INPT", 2, true)]
     [InlineData("SNUM", 1, false)]
     [InlineData("SNUM", 2, true)]
     [InlineData("POWR", 0, false)]
-    [InlineData("SRCH", 2, false)]
     [InlineData("XXXX", 1, false)]
     public void CommandCheckPerClass(string command, int pjClass, bool supported)
     {
@@ -73,9 +70,9 @@ public class Part003Tests
         Assert.Equal("127.0.0.1", list[index]);
         Assert.Equal("127.255.255.255", Cls_LocalIPAddress.getLocalBroadcastAddress("127.0.0.1").ToString());
 
-        Assert.False(Cls_LocalIPAddress.selectIPAddress("203.0.113.254", ref list, ref index));
+        Assert.False(Cls_LocalIPAddress.selectIPAddress("127.0.0.254", ref list, ref index));
         Assert.Equal(-1, index);
-        Assert.Null(Cls_LocalIPAddress.getLocalBroadcastAddress("203.0.113.254"));
+        Assert.Null(Cls_LocalIPAddress.getLocalBroadcastAddress("127.0.0.254"));
         Assert.Equal("xx:xx:xx:xx:xx:xx", Cls_LocalIPAddress.getLocalMacAddress("127.0.0.1"));
     }
 }

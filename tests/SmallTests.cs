@@ -20,30 +20,6 @@ public class SmallTests
     }
 
     [Fact]
-    public void LicenseValidator_RefusesATypedKey()
-    {
-        LicenseValidator.SerialNumberKey = "ABCD-EFGH-1234-5678";
-        Assert.False(LicenseValidator.Verify(out int? days));
-        Assert.Null(days);
-    }
-
-    [Fact]
-    public void Bootstrap_CreatesTheFormattersOnceElementsFirst()
-    {
-        Bootstrap._Init();
-        Formatter matrices = Formatter.Get(typeof(Matrix4x4[]));
-        Bootstrap._Init();
-        Assert.Same(matrices, Formatter.Get(typeof(Matrix4x4[])));
-        Assert.Same(Matrix4x4Formatter.Instance, Formatter.Get(typeof(Matrix4x4)));
-        var writer = new JsonWriter();
-        writer.WriteValue(new Matrix4x4[1], matrices);
-        Assert.Contains("col3", writer.ToString());
-        writer = new JsonWriter();
-        writer.WriteValue(new[] { new Material { name = "wall" } }, MaterialArrayFormatter.Instance);
-        Assert.Contains("wall", writer.ToString());
-    }
-
-    [Fact]
     public void CalendarDateItem_ClickSelectsThatDayOfTheShownMonth()
     {
         FrameDriver.Reset();

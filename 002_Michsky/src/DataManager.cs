@@ -15,7 +15,8 @@ public class SiteData
     public bool bSendWolPower, bSendProjectorPower, bSendScheduleMode;
     public bool bMon, bTue, bWen, bThr, bFri, bSat, bSun;
     public bool IsUsingByDay;
-    public int startHour = 8, startMin = 40, endHour = 17, endMin = 0;
+    static readonly DayScheduleData common = new DayScheduleData();   // first run: 08:40-17:00
+    public int startHour = common.startHour, startMin = common.startMin, endHour = common.endHour, endMin = common.endMin;
     public List<DayScheduleData> m_dayScheduleDatas = new List<DayScheduleData>();
     public List<ResetTiemData> resetTimeDatas = new List<ResetTiemData>();
     public int projectorWait_StartDelay;
@@ -56,7 +57,7 @@ public class DataManager : MonoBehaviour
     public List<ActorArrangeData> ActorArrangeList;
 
     public List<PlayerInfo> listPlayerInfo = new List<PlayerInfo>();
-    public List<PlayerInfo> _ComPlayerData = new List<PlayerInfo>();
+    public List<PlayerInfo> _ComPlayerData => listPlayerInfo;
 
     static string FilePath => (Application.dataPath + "\\..\\data\\sitedata.xml").Replace('\\', Path.DirectorySeparatorChar);
 

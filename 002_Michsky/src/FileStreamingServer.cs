@@ -62,7 +62,7 @@ public class FileStreamingServer : LidgrenPeer
         if (client != null)
         {
             player.curfile = Mathf.Min(client.FileIndex + 1, files.Length);
-            player.uplodProgress = (float)client.SentBytes / totalBytes;
+            player.uplodProgress = totalBytes > 0 ? (float)client.SentBytes / totalBytes : 1f;
         }
     }
 

@@ -209,9 +209,4 @@ public class ORTCPMultiServer : MonoBehaviour
         foreach (var c in Clients()) c.Value.tcp.Close();
         listener = null;
     }
-
-    void OnApplicationQuit()
-    {
-        OnDestroy();
-    }
 }

@@ -57,20 +57,20 @@ public class PJLinkManager : MonoBehaviour
         unit.ConnectAndSend();
     }
 
-    // 사용 그룹의 모든 프로젝터에 0.6초 간격으로 전송 (oneGroup: groupId 그룹만)
+    // 사용 그룹의 모든 프로젝터에 0.6초 간격으로 전송
     public void OnAllQuery_PowerOn(bool oneGroup, string groupId)
     {
-        QueueAll(oneGroup, groupId, PowerOnProjector);
+        QueueAll(PowerOnProjector);
     }
 
     public void OnAllQuery_PowerOff(bool oneGroup, string groupId)
     {
-        QueueAll(oneGroup, groupId, PowerOffProjector);
+        QueueAll(PowerOffProjector);
     }
 
     public void OnAllQuery_PowerCheck(bool oneGroup, string groupId)
     {
-        QueueAll(oneGroup, groupId, CheckPowerProjector);
+        QueueAll(CheckPowerProjector);
     }
 
     // 아직 보내지 않은 명령 취소
@@ -79,12 +79,12 @@ public class PJLinkManager : MonoBehaviour
         pending.Clear();
     }
 
-    void QueueAll(bool oneGroup, string groupId, System.Action<int, string, string, string> command)
+    void QueueAll(System.Action<int, string, string, string> command)
     {
         List<GroupContentData> groups = DataManager.Instance.m_unitLists;
         for (int g = 0; g < groups.Count; g++)
         {
-            if (!groups[g].isUse || (oneGroup && groupId != g.ToString()))
+            if (!groups[g].isUse)
                 continue;
             for (int r = 0; r < groups[g].itemProjectorDatas.Count; r++)
             {

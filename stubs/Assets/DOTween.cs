@@ -3,24 +3,19 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum LogBehaviour { Verbose }
 
-    public interface IDOTweenInit
-    {
-        IDOTweenInit SetCapacity(int tweenersCapacity, int sequencesCapacity);
-    }
-
-    public class DOTween : IDOTweenInit
+    public class DOTween
     {
         static readonly DOTween settings = new DOTween();
 
         // Nothing to set up: tweens run on the frames of their target.
-        public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
+        public static DOTween Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
         {
             return settings;
         }
 
-        public IDOTweenInit SetCapacity(int tweenersCapacity, int sequencesCapacity)
+        public DOTween SetCapacity(int tweenersCapacity, int sequencesCapacity)
         {
             return this;
         }

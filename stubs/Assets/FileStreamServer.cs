@@ -1,7 +1,7 @@
 // Stands in for the FileStreamServer asset (a Lidgren-network wrapper with file streaming): a Lidgren-style
 // server over plain TCP on loopback. Accepted connections and their ends come as StatusChanged messages,
-// received frames as Data messages; a message is a frame of [int32 length][bytes]. StreamingClient sends
-// files over one connection: per file a header frame "name|length", then the bytes in frames.
+// received frames as Data messages (bytes not kept); a message is a frame of [int32 length][bytes].
+// StreamingClient sends files over one connection: per file a header frame "name|length", then the bytes.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -30,7 +30,6 @@ namespace FileStreamServer
     {
         public MessageKind MessageType { get; set; }
         public PeerConnection SenderConnection { get; set; }
-        public byte[] Data;
     }
 
     public class PeerConnection
@@ -93,7 +92,7 @@ namespace FileStreamServer
                 {
                     var c = new PeerConnection(listener.AcceptTcpClient());
                     lock (connections) connections.Add(c);
-                    Post(MessageKind.StatusChanged, c, null);
+                    Post(MessageKind.StatusChanged, c);
                     new Thread(() => Receive(c)) { IsBackground = true }.Start();
                 }
             }
@@ -105,18 +104,18 @@ namespace FileStreamServer
             try
             {
                 var r = new BinaryReader(c.tcp.GetStream());
-                while (true) Post(MessageKind.Data, c, r.ReadBytes(r.ReadInt32()));
+                while (true) { r.ReadBytes(r.ReadInt32()); Post(MessageKind.Data, c); }
             }
             catch (Exception) { }
             c.tcp.Close();
             c.Status = ConnectionState2.Disconnected;
             lock (connections) connections.Remove(c);
-            Post(MessageKind.StatusChanged, c, null);
+            Post(MessageKind.StatusChanged, c);
         }
 
-        void Post(MessageKind kind, PeerConnection c, byte[] data)
+        void Post(MessageKind kind, PeerConnection c)
         {
-            messages.Add(new IncomingMessage { MessageType = kind, SenderConnection = c, Data = data });
+            messages.Add(new IncomingMessage { MessageType = kind, SenderConnection = c });
         }
 
         // The next message, waiting at most maxMillis; null when there is none.
@@ -126,7 +125,7 @@ namespace FileStreamServer
             return messages.TryTake(out m, maxMillis) ? m : null;
         }
 
-        public void Recycle(IncomingMessage msg) { msg.Data = null; msg.SenderConnection = null; }
+        public void Recycle(IncomingMessage msg) { }
     }
 
     // Streams files over one connection, one frame per UpdateTick (called on the peer's tick thread).

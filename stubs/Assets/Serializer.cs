@@ -1,8 +1,7 @@
 // Stands in for the serializer framework that the 001_part formatters plug into (global namespace):
-// Formatter (with a registry by type), ArrayFormatter, FormatterPropertiesAttribute, JsonWriter, JsonReader and
+// Formatter, ArrayFormatter, FormatterPropertiesAttribute, JsonWriter, JsonReader and
 // the built-in Vector4Formatter and MaterialFormatter. Real JSON text through System.Text.Json.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.Json;
@@ -10,19 +9,11 @@ using UnityEngine;
 
 public abstract class Formatter
 {
-    static readonly Dictionary<Type, Formatter> registry = new Dictionary<Type, Formatter>();
     public readonly Type type;
 
     protected Formatter(Type type)
     {
         this.type = type;
-        registry[type] = this;
-    }
-
-    public static Formatter Get(Type type)
-    {
-        Formatter f;
-        return registry.TryGetValue(type, out f) ? f : null;
     }
 
     // An object formatter writes the value's properties; the writer puts the braces around them.
@@ -62,8 +53,7 @@ public class ArrayFormatter : Formatter
 [AttributeUsage(AttributeTargets.Class)]
 public sealed class FormatterPropertiesAttribute : Attribute
 {
-    public readonly string[] properties;
-    public FormatterPropertiesAttribute(string[] properties) { this.properties = properties; }
+    public FormatterPropertiesAttribute(string[] properties) { }
 }
 
 public class JsonWriter
@@ -82,11 +72,10 @@ public class JsonWriter
         WriteValue(value, formatter);
     }
 
-    // A value with its formatter; without a formatter a plain JSON value (number, text, bool).
+    // A value with its formatter; without a formatter a plain JSON value (number, text, number array).
     public void WriteValue(object value, Formatter formatter)
     {
-        if (value == null) json.WriteNullValue();
-        else if (formatter == null) JsonSerializer.Serialize(json, value, value.GetType());
+        if (formatter == null) JsonSerializer.Serialize(json, value, value.GetType());
         else if (formatter is ArrayFormatter) formatter.Write(value, this);
         else
         {
@@ -129,7 +118,6 @@ public class JsonReader
 
     internal T ReadValue<T>(JsonElement e, Formatter formatter)
     {
-        if (e.ValueKind == JsonValueKind.Null) return default(T);
         if (formatter == null) return e.Deserialize<T>();
         JsonElement outer = current;
         JsonElement.ObjectEnumerator outerProperties = properties;

@@ -6,14 +6,12 @@ namespace TMPro
 {
     public class TMP_FontAsset : ScriptableObject { }
 
-    public abstract class TMP_Text : Graphic
+    public class TextMeshProUGUI : Graphic
     {
         public TMP_FontAsset font;
         public float fontSize;
         public string text = "";
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
 
     public class TMP_InputField : Selectable
     {

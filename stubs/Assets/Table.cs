@@ -34,45 +34,38 @@ namespace SLS.Widgets.Table
     {
         public int idx;
         public string headerValue;
-        public string key;
-        public bool isIcon;
         public Action<Datum, Column, string, string> onInputFieldChange;
     }
 
     public class Table : MonoBehaviour
     {
         public DatumList data = new DatumList();
-        public List<Column> columns = new List<Column>();
-        public Dictionary<string, Sprite> headerIconDict;
-        public bool canChangeToggle;
+        readonly List<Column> columns = new List<Column>();
         Action<Datum, Column> clickRow;
 
         public void SetColumns() { columns.Clear(); }
 
         public void AddHeaderValue(string header, string key, int minWidth, int maxWidth, Action<Datum, Column, string, string> onInputFieldChange = null)
         {
-            columns.Add(new Column { idx = columns.Count, headerValue = header, key = key, onInputFieldChange = onInputFieldChange });
+            columns.Add(new Column { idx = columns.Count, headerValue = header, onInputFieldChange = onInputFieldChange });
         }
 
         // Icon column: a cell holds a key of the icon dictionary.
         public void AddHeaderIcon(string header, string key, int width, int height)
         {
-            columns.Add(new Column { idx = columns.Count, headerValue = header, key = key, isIcon = true });
+            columns.Add(new Column { idx = columns.Count, headerValue = header });
         }
 
-        public void SetTable(Action<Datum, Column> _clickRow = null, Dictionary<string, Sprite> _HeaderIconDict = null, bool _canChangeToggle = true)
+        public void SetTable(Action<Datum, Column> _clickRow, Dictionary<string, Sprite> _HeaderIconDict = null, bool _canChangeToggle = true)
         {
             clickRow = _clickRow;
-            headerIconDict = _HeaderIconDict;
-            canChangeToggle = _canChangeToggle;
         }
 
         public void UpdateContents() { }
 
-        // A click on a cell; a negative row clears the selection (the callback gets a null Datum).
         public void ClickCell(int row, int col)
         {
-            if (clickRow != null) clickRow(row < 0 ? null : data[row], col < 0 ? null : columns[col]);
+            clickRow(data[row], columns[col]);
         }
 
         public void EditCell(int row, int col, string newValue)
@@ -80,7 +73,7 @@ namespace SLS.Widgets.Table
             Datum d = data[row];
             string oldValue = d.elements[col].value;
             d.elements[col].value = newValue;
-            if (columns[col].onInputFieldChange != null) columns[col].onInputFieldChange(d, columns[col], oldValue, newValue);
+            columns[col].onInputFieldChange(d, columns[col], oldValue, newValue);
         }
     }
 }

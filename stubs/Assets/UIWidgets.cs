@@ -4,11 +4,9 @@ using UnityEngine.Events;
 
 namespace UIWidgets
 {
-    public class SwitchEvent : UnityEvent<bool> { }
-
     public class Switch : MonoBehaviour
     {
-        public SwitchEvent OnValueChanged = new SwitchEvent();
+        public UnityEvent<bool> OnValueChanged = new UnityEvent<bool>();
         bool isOn;
 
         public bool IsOn

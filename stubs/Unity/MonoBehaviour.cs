@@ -16,7 +16,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken, started, enabledState;
         [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        [NonSerialized] internal readonly List<(string name, float at, float repeat)> invokes = new List<(string, float, float)>();
+        [NonSerialized] internal readonly List<(string name, float at)> invokes = new List<(string, float)>();
 
         internal void Activate()
         {
@@ -25,122 +25,65 @@ namespace UnityEngine
         }
         internal void Deactivate(bool stopCoroutines)
         {
-            if (enabledState) { enabledState = false; FrameDriver.Message(this, "OnDisable"); }
-            if (stopCoroutines) StopAllCoroutines();
+            enabledState = false;
+            if (stopCoroutines) { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
         }
 
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = FrameDriver.FindMethod(GetType(), methodName, value == null ? 0 : 1) ?? FrameDriver.FindMethod(GetType(), methodName, 1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
-        }
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)FrameDriver.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
         Coroutine StartCoroutine(IEnumerator routine, string methodName)
         {
-            if (routine == null) throw new NullReferenceException("routine is null");
             if (!gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, methodName = methodName, root = routine };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = this, methodName = methodName, routine = routine };
             coroutines.Add(co);
             co.Advance();
             return co;
         }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines.Where(c => c.methodName == methodName)) c.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.root == routine)) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            if (FrameDriver.FindMethod(GetType(), methodName, 0) == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
-            invokes.Add((methodName, Time.time + time, repeatRate));
-        }
-        public void CancelInvoke() => invokes.Clear();
+        public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
         public bool IsInvoking(string methodName) => invokes.Any(i => i.name == methodName);
 
         internal void Tick()
         {
             var due = invokes.Where(i => i.at <= Time.time + 1e-5f).ToList();
-            foreach (var inv in due) { invokes.Remove(inv); if (inv.repeat > 0) invokes.Add((inv.name, inv.at + inv.repeat, inv.repeat)); }
+            foreach (var inv in due) invokes.Remove(inv);
             foreach (var inv in due) if (!destroyed) FrameDriver.Message(this, inv.name);
             foreach (var co in coroutines.ToArray()) if (!co.done && co.frame != Time.frameCount) co.Advance();
             coroutines.RemoveAll(c => c.done);
         }
     }
 
-    public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction, IEnumerator
-    {
-        public virtual bool keepWaiting => false;
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitUntil : YieldInstruction { internal Func<bool> predicate; public WaitUntil(Func<bool> predicate) { this.predicate = predicate; } }
-    public sealed class WaitWhile : YieldInstruction { internal Func<bool> predicate; public WaitWhile(Func<bool> predicate) { this.predicate = predicate; } }
+    public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitUntil { internal Func<bool> predicate; public WaitUntil(Func<bool> predicate) { this.predicate = predicate; } }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string methodName;
-        internal IEnumerator root;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal float resumeAt;
         internal int frame = -1;
         internal bool done;
 
-        bool Waiting()
-        {
-            switch (wait)
-            {
-                case WaitForSeconds _: return Time.time + 1e-5f < resumeAt;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup < resumeAt;
-                case WaitUntil w: return !w.predicate();
-                case WaitWhile w: return w.predicate();
-                case Coroutine c: return !c.done;
-                default: return false;
-            }
-        }
-
-        // Runs the coroutine up to its next yield; a yielded IEnumerator runs nested.
+        // Runs the coroutine up to its next yield (WaitForSeconds, WaitUntil or one frame).
         internal void Advance()
         {
             frame = Time.frameCount;
             try
             {
-                if (Waiting()) return;
-                wait = null;
-                while (!done)
-                {
-                    var top = stack.Peek();
-                    if (!top.MoveNext())
-                    {
-                        stack.Pop();
-                        if (stack.Count == 0) done = true;
-                        continue;
-                    }
-                    if (done) return;
-                    var cur = top.Current;
-                    if (cur is IEnumerator nested) { stack.Push(nested); continue; }
-                    wait = cur;
-                    if (cur is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-                    else if (cur is WaitForSecondsRealtime r) resumeAt = Time.realtimeSinceStartup + r.seconds;
-                    return;
-                }
+                if (wait is WaitForSeconds ? Time.time + 1e-5f < resumeAt : wait is WaitUntil w && !w.predicate()) return;
+                if (!routine.MoveNext()) { done = true; return; }
+                wait = routine.Current;
+                if (wait is WaitForSeconds s) resumeAt = Time.time + s.seconds;
             }
             catch (Exception e) { done = true; Debug.LogException(e, owner); }
         }
@@ -150,8 +93,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
-        static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> methods = new ConcurrentDictionary<(Type, string, int), MethodInfo>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
+        static readonly ConcurrentDictionary<(Type, string), MethodInfo> methods = new ConcurrentDictionary<(Type, string), MethodInfo>();
 
         // One frame: pending Start, Update, Invoke timers and coroutines, LateUpdate, OnGUI, then destroys.
         public static void Step(float deltaTime)
@@ -168,8 +111,7 @@ namespace UnityEngine
             foreach (var b in list) if (!b.destroyed) b.Tick();
             foreach (var b in list) if (b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "LateUpdate");
             foreach (var b in list) if (b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "OnGUI");
-            foreach (var d in destroyQueue.ToArray())
-                if (d.at <= Time.time + 1e-5f) { destroyQueue.Remove(d); DestroyNow(d.obj); }
+            foreach (var o in destroyQueue.ToArray()) { destroyQueue.Remove(o); DestroyNow(o); }
         }
 
         public static void RunFor(float seconds, float step = 0.02f, bool realTime = false)
@@ -198,25 +140,19 @@ namespace UnityEngine
             SceneManager.LastLoadedScene = null; Debug.ClearLines();
         }
 
-        internal static MethodInfo FindMethod(Type type, string name, int args) => methods.GetOrAdd((type, name, args), k =>
+        internal static MethodInfo FindMethod(Type type, string name) => methods.GetOrAdd((type, name), k =>
         {
-            for (var t = k.Item1; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (var t = k.Item1; t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == k.Item2 && m.GetParameters().Length == k.Item3 && !m.IsGenericMethodDefinition) return m;
+                    if (m.Name == k.Item2 && m.GetParameters().Length == 0) return m;
             return null;
         });
 
+        // Calls the method if there is one; an exception in a behaviour is logged and the frame goes on.
         internal static object Message(MonoBehaviour b, string name)
         {
-            var m = FindMethod(b.GetType(), name, 0);
-            return m == null ? null : Call(b, m, null);
-        }
-
-        // An exception in a behaviour is logged and the frame goes on.
-        internal static object Call(MonoBehaviour b, MethodInfo m, object[] args)
-        {
-            try { return m.Invoke(b, args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, b); return null; }
+            try { return FindMethod(b.GetType(), name)?.Invoke(b, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException, b); return null; }
         }
 
         internal static void Activation(GameObject g, bool on)
@@ -239,14 +175,13 @@ namespace UnityEngine
                 g.destroyed = true;
                 objects.Remove(g);
             }
-            else if (o is Transform) Debug.LogError("Destroying the transform component is not allowed.");
-            else if (o is Component c)
+            else
             {
+                var c = (Component)o;
                 if (c is MonoBehaviour b) Kill(b);
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
-            else o.destroyed = true;
         }
 
         static void Kill(MonoBehaviour b)

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
@@ -29,15 +28,9 @@ namespace UnityEngine
             }
         }
         public static void Log(object message) => Write("Log", message);
-        public static void Log(object message, Object context) => Write("Log", message);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
         public static void LogWarning(object message, Object context) => Write("Warning", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
         public static void LogError(object message) => Write("Error", message);
-        public static void LogError(object message, Object context) => Write("Error", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
-        public static void LogException(Exception exception) => Write("Exception", exception);
         public static void LogException(Exception exception, Object context) => Write("Exception", exception);
     }
 
@@ -46,38 +39,26 @@ namespace UnityEngine
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
+        public static float unscaledDeltaTime => deltaTime;
         public static float smoothDeltaTime => deltaTime;
-        public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt; unscaledTime += dt;
-            deltaTime = dt * timeScale; time += deltaTime;
+            deltaTime = dt; time += dt;
         }
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; }
+        internal static void Reset() { time = deltaTime = 0; frameCount = 0; }
     }
 
     public static class Application
     {
         public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Data");
-        public static string persistentDataPath => dataPath;
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static bool QuitRequested { get; internal set; }
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool runInBackground { get; set; } = true;
-        public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static string productName => "Cms";
-        public static string companyName => "";
-        public static string version => "1.0";
         // Nothing is opened; the request is logged.
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static void Quit()
@@ -93,37 +74,25 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> registry = new Dictionary<string, Object>();
         public static void Register(string path, Object obj) => registry[path] = obj;
         internal static void Clear() => registry.Clear();
-        public static Object Load(string path) => registry.TryGetValue(path, out var o) ? o : null;
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => FrameDriver.AllObjects<T>(true).Concat(registry.Values.OfType<T>()).Distinct().ToArray();
-        // Built-in resources are plain named objects unless the host registered one.
-        public static T GetBuiltinResource<T>(string path) where T : Object
-        {
-            if (Load<T>(path) is T t) return t;
-            t = (T)Activator.CreateInstance(typeof(T), true);
-            t.name = Path.GetFileNameWithoutExtension(path);
-            return t;
-        }
+        public static T Load<T>(string path) where T : Object => registry.TryGetValue(path, out var o) ? o as T : null;
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => FrameDriver.AllObjects<T>(true);
+        // A built-in resource is a new plain object.
+        public static T GetBuiltinResource<T>(string path) where T : Object => (T)Activator.CreateInstance(typeof(T), true);
     }
 
-    public struct Resolution { public int width, height, refreshRate; public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz"; }
+    public struct Resolution { public int width, height, refreshRate; }
 
     public sealed class Screen
     {
         public static int width => 1920;
         public static int height => 1080;
         public static float dpi => 96f;
-        public static bool fullScreen { get; set; }
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
-        public static void SetResolution(int width, int height, bool fullscreen) { }
+        public static Resolution[] resolutions => new[] { new Resolution { width = width, height = height, refreshRate = 60 } };
     }
 
     public static class SystemInfo
     {
         public static DeviceType deviceType => DeviceType.Desktop;
-        public static string deviceName => Environment.MachineName;
-        public static string deviceModel => "PC";
         public static string operatingSystem => RuntimeInformation.OSDescription;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static int processorCount => Environment.ProcessorCount;
@@ -142,15 +111,7 @@ namespace UnityEngine
 
     public sealed class Input
     {
-        public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
         public static bool touchSupported => false;
         public static bool multiTouchEnabled => false;
     }
@@ -158,17 +119,12 @@ namespace UnityEngine
     public static class Random
     {
         static readonly System.Random rng = new System.Random();
-        public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)rng.NextDouble() * (maxInclusive - minInclusive);
-        public static float value => (float)rng.NextDouble();
+        public static int Range(int minInclusive, int maxExclusive) => rng.Next(minInclusive, maxExclusive);
     }
 
     public struct LayerMask
     {
-        public int value;
-        public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : layerName == "UI" ? 5 : -1;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+        public static int NameToLayer(string layerName) => layerName == "UI" ? 5 : -1;
     }
 
     public class GUI
@@ -176,50 +132,33 @@ namespace UnityEngine
         public delegate void WindowFunction(int id);
         public static GUISkin skin { get; set; }
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color color { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
-        public static int depth { get; set; }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { func(id); return clientRect; }
         public static void FocusControl(string name) { }
-        public static void SetNextControlName(string name) { }
-        public static void DragWindow() { }
-        public static void Label(Rect position, string text) { }
-        public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) => false;
     }
 
     public sealed class GUILayoutOption { }
     public class GUILayout
     {
-        public static void BeginArea(Rect screenRect) { }
         public static void BeginArea(Rect screenRect, GUIStyle style) { }
         public static void EndArea() { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
+        public static void BeginHorizontal() { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical() { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
+        public static void Box(string text) { }
         public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, params GUILayoutOption[] options) => text;
+        public static string TextField(string text) => text;
+        public static string TextArea(string text) => text;
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
         public static GUILayoutOption Width(float width) => new GUILayoutOption();
-        public static GUILayoutOption Height(float height) => new GUILayoutOption();
     }
-    public sealed class GUIStyleState { public Texture2D background { get; set; } public Color textColor { get; set; } }
+    public sealed class GUIStyleState { public Texture2D background { get; set; } }
     public sealed class GUIStyle
     {
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { normal.background = other.normal.background; normal.textColor = other.normal.textColor; fontSize = other.fontSize; }
         public GUIStyleState normal { get; } = new GUIStyleState();
-        public int fontSize { get; set; }
-        public bool wordWrap { get; set; }
-        public TextAnchor alignment { get; set; }
     }
     public class ScriptableObject : Object
     {
@@ -235,12 +174,11 @@ namespace UnityEngine.SceneManagement
         // Scenes are not built; the name of the last requested scene is kept.
         public static string LastLoadedScene { get; internal set; }
         public static void LoadScene(string sceneName) { LastLoadedScene = sceneName; Debug.Log("LoadScene: " + sceneName); }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex.ToString());
     }
 }
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+    // Only so that a file's "using UnityEngine.Serialization;" compiles.
+    public class FormerlySerializedAsAttribute : Attribute { }
 }
