@@ -10,10 +10,7 @@ public class HostTests : IDisposable
 
     public HostTests()
     {
-        FrameDriver.Reset();
-        Application.dataPath = Path.Combine(dir, "Data");
-        HostScreen.Build();
-        Assert.True(FrameDriver.RunUntil(() => UIOperationControl.Instance.isLoaded, 5f));
+        TestScreen.Boot(dir);
         FrameDriver.Step(0.02f);
     }
 

@@ -16,10 +16,7 @@ public class MediaTests : IDisposable
 
     public MediaTests()
     {
-        FrameDriver.Reset();
-        Application.dataPath = Path.Combine(dir, "Data");
-        HostScreen.Build();
-        Assert.True(Run(() => UIOperationControl.Instance.isLoaded));
+        TestScreen.Boot(dir);
     }
 
     public void Dispose()

@@ -17,10 +17,7 @@ public class OperationTests
     static string Boot(string dir = null)
     {
         dir = dir ?? Directory.CreateTempSubdirectory().FullName;
-        FrameDriver.Reset();
-        Application.dataPath = Path.Combine(dir, "Data");
-        HostScreen.Build();
-        Assert.True(FrameDriver.RunUntil(() => Op.isLoaded, 5));
+        TestScreen.Boot(dir);
         FrameDriver.Step(0.02f);
         return dir;
     }

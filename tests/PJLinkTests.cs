@@ -24,9 +24,7 @@ public class PJLinkTests : IDisposable
     // Builds the control screen and adds one projector row (ip, password) per pair to the selected group.
     void Screen(params string[] ipPasswords)
     {
-        FrameDriver.Reset();
-        Application.dataPath = Path.Combine(dir, "Data");
-        HostScreen.Build();
+        TestScreen.Boot(dir);
         FrameDriver.RunUntil(() => ProjectorManager.Instance.GroupData != null, 5);
         for (int i = 0; i < ipPasswords.Length / 2; i++)
         {

@@ -21,11 +21,8 @@ public class PcTests : IDisposable
 
     public PcTests()
     {
-        FrameDriver.Reset();
         Directory.CreateDirectory(dir);
-        Application.dataPath = Path.Combine(dir, "Data");
-        HostScreen.Build();
-        Assert.True(Run(() => UIOperationControl.Instance.isLoaded));
+        TestScreen.Boot(dir);
     }
 
     public void Dispose()
@@ -258,8 +255,7 @@ public class PcTests : IDisposable
         pc.MoveSelectedRow(true);
         UIMenu.Instance.OnClickExitPCs();   // the page's exit hook saves the group
 
-        FrameDriver.Reset();
-        HostScreen.Build();
+        TestScreen.Boot(dir);
         var t = PCManager.Instance.DeviceTable;
         Assert.True(Run(() => UIOperationControl.Instance.isLoaded && t.data.Count == 2));
         string Row(int r) => string.Join(",", t.data[r].elements.Take(4).Select(e => e.value));
