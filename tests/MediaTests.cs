@@ -31,9 +31,9 @@ public class MediaTests : IDisposable
     static int Notices => Debug.Lines.Count(l => l == "[Warning] >log: ");
 
     // a stand-in player (PC1 first) with its download folder, registered and shown as the next row
-    void Join(string name = "PC1")
+    void Join(string name = "PC1", string ip = "127.0.0.1")
     {
-        var player = new SitePlayer(name, "127.0.0.1", "00:11:22:33:44:55", "0");
+        var player = new SitePlayer(name, ip, "00:11:22:33:44:55", "0");
         players.Add(player);
         new PlayerFiles(player, Path.Combine(dir, "received"));
         player.Received += (c, a) => got.Enqueue(c);
@@ -62,6 +62,8 @@ public class MediaTests : IDisposable
         Assert.True(Run(() => got.Count == 2));
         Assert.Equal(new[] { PacketCommand.S2C_Play, PacketCommand.S2C_Stop }, got);
         Assert.True(Run(() => MediaPlayerManager.Instance.PlayerTable.data[0].elements[8].value == "Stop"));
+        Join("PC2", "127.0.0.2");   // the rows are rebuilt: each keeps its status
+        Assert.Equal(new[] { "Stop", "Connected" }, MediaPlayerManager.Instance.PlayerTable.data.Select(d => d.elements[8].value));
     }
 
     [Fact]

@@ -143,16 +143,33 @@ public class OperationTests
     [Fact]
     public void AddingAndDeletingRows_AddsAndRemovesTheirActors()
     {
-        Boot();
-        ProjectorManager.Instance.PushRowBottom();
-        PCManager.Instance.PushRowBottom();
-        Assert.Equal(new[] { ActorType.Projector, ActorType.PC }, Op.ActorItems.Select(a => a.type));
-        ProjectorManager.Instance.ProjectorTable.ClickCell(0, 1);
-        ProjectorManager.Instance.DeleteRow();
-        Assert.Equal(ActorType.PC, Assert.Single(Op.ActorItems).type);
-        PCManager.Instance.DeviceTable.ClickCell(0, 1);
-        PCManager.Instance.DeleteRow();
-        Assert.Empty(Op.ActorItems);
+        string dir = Boot();
+        var pm = ProjectorManager.Instance;
+        var pc = PCManager.Instance;
+        for (int i = 0; i < 4; i++) pm.PushRowBottom();
+        for (int i = 0; i < 4; i++) pc.PushRowBottom();
+        Assert.Equal(new[] { ActorType.Projector, ActorType.PC }, Op.ActorItems.Select(a => a.type).Distinct());
+        Op.ActorModeSwitch.IsOn = true;
+        for (int i = 0; i < 8; i++)
+        {
+            var drag = new PointerEventData { delta = new Vector2(10 * i, -i) };
+            Op.ActorItems[i].OnDrag(drag);
+            Op.ActorItems[i].OnEndDrag(drag);
+        }
+        var kept = new[] { 1, 3, 5, 7 }.Select(i => Op.ActorItems[i]).ToList();
+        var places = kept.Select(a => (a.type, a.transform.localPosition)).ToList();
+        // rows 1-4 of each page: delete the 1st, then the 3rd (now 2nd), then add a row and delete it
+        foreach (var (click, delete, add) in new (Action<int, int>, Action, Action)[] { (pm.ProjectorTable.ClickCell, pm.DeleteRow, pm.PushRowBottom), (pc.DeviceTable.ClickCell, pc.DeleteRow, pc.PushRowBottom) })
+        {
+            click(0, 1); delete();
+            click(1, 1); delete();
+            add();
+            click(2, 1); delete();
+        }
+        Assert.Equal(kept, Op.ActorItems);
+        Application.Quit();
+        Boot(dir);
+        Assert.Equal(places, Op.ActorItems.Select(a => (a.type, a.transform.localPosition)));
     }
 
     [Fact]
@@ -192,10 +209,10 @@ public class OperationTests
         Assert.Equal(53.5f, ((RectTransform)menu.MenuPanels[(int)MenuState.ProjectorControl].transform).anchoredPosition.y);
         Assert.Contains("127.0.0.77", File.ReadAllText(file));
         pm.ProjectorTable.EditCell(0, 2, "127.0.0.78");
-        menu.OnClickExitProjectors();
+        D.GetItemDatum("127.0.0.78").isOn = true;
+        menu.OnClickExitProjectors();   // commits the table; the power state stays
         Assert.Equal(MenuState.GroupControl, menu.CurrentMenu);
         Assert.Contains("127.0.0.78", File.ReadAllText(file));
-        D.GetItemDatum("127.0.0.78").isOn = true;
         UIGroupControl.Instance.SelectProjector();
         Assert.StartsWith("[전원 켜짐]", pm.ProjectorTable.data[0].elements[8].value);
 
@@ -215,7 +232,9 @@ public class OperationTests
     [Fact]
     public void Licence_RefusedShowsRegistrationRequiredAndQuitsAfterTheHour()
     {
-        Boot();
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(dir, "serial maker.exe"), "");   // the Windows key maker beside the Data folder
+        Boot(dir);
         var lic = UnityEngine.Object.FindObjectOfType<LicenseActivation>();
         Assert.Equal(1, Count("License registration required!"));
         Assert.Equal("키 생성 에러", lic.LicenseKeyInput.text);

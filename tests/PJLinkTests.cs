@@ -36,6 +36,7 @@ public class PJLinkTests : IDisposable
 
     static string Status(int row) => ProjectorManager.Instance.ProjectorTable.data[row].elements[8].value;
     static void Click(int row, int col) => ProjectorManager.Instance.ProjectorTable.ClickCell(row, col);
+    static void Press(Component page, string button) => page.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     static bool Until(Func<bool> condition) => FrameDriver.RunUntil(condition, 3, 0.02f, true);
 
     static SiteProjector Projector(string address, string password = "")
@@ -112,6 +113,24 @@ public class PJLinkTests : IDisposable
     }
 
     [Fact]
+    public void ServiceEndChecksTheProjectorsOnlyWithTheRunSetting()
+    {
+        var p = Projector("127.0.0.30");
+        try
+        {
+            Screen("127.0.0.30", "");
+            UIOperationControl.Instance.OnBtnStopService();
+            FrameDriver.RunFor(1f, 0.02f, true);
+            Assert.Equal("[전원 꺼짐]", Status(0));
+            UIServerSetting.Instance.CheckProjStatusSwitch.IsOn = true;
+            UIServerSetting.Instance.OnApply();
+            UIOperationControl.Instance.OnBtnStopService();
+            Assert.True(Until(() => Status(0) == "[전원 꺼짐] [Power OFF]"));
+        }
+        finally { p.Stop(); }
+    }
+
+    [Fact]
     public void AllProjectorsOfUsedGroupsSpacedAndCancelled()
     {
         var ps = new[] { Projector("127.0.0.26"), Projector("127.0.0.27"), Projector("127.0.0.28"), Projector("127.0.0.29") };
@@ -167,7 +186,7 @@ public class PJLinkTests : IDisposable
         Click(0, 1);
         pm.DeleteRow();
         Click(1, 1);
-        pm.MoveSelectedRow(true);
+        Press(pm, "Button up");
         UIMenu.Instance.OnClickExitProjectors();   // the page's exit hook saves the group
 
         Screen();
@@ -175,7 +194,7 @@ public class PJLinkTests : IDisposable
         Assert.Equal(2, ProjectorManager.Instance.GetRowCount());
         Assert.Equal(("1,P2,127.0.0.33,pw", "2,P1,127.0.0.32,"), (Row(0), Row(1)));
         Click(0, 1);
-        ProjectorManager.Instance.MoveSelectedRow(false);
+        Press(ProjectorManager.Instance, "Button down");
         Assert.Equal(("1,P1,127.0.0.32,", "2,P2,127.0.0.33,pw"), (Row(0), Row(1)));
         for (int i = 0; i < 29; i++) ProjectorManager.Instance.PushRowBottom();
         Assert.Equal(30, ProjectorManager.Instance.GetRowCount());   // the 29th add is refused with a plain notice

@@ -189,8 +189,12 @@ public class PcTests : IDisposable
             Assert.True(SpinWait.SpinUntil(() => File.Exists(x1) && File.Exists(x2), 5000));
             using var device = new SerialPort(x2, 9600) { ReadTimeout = 2000 };
             device.Open();
-            SerialGroup.Instance.devices.Add(new SerialGroup.SerialDevice { portName = Path.Combine(dir, "none"), stopCommand = "X", leadCommand = "X" });
-            SerialGroup.Instance.devices.Add(new SerialGroup.SerialDevice { portName = x1, stopCommand = "STOP\r", leadCommand = "LEAD\r" });
+            // the devices go into the saved site data, as the README tells a user, and come with the next start
+            Application.Quit();
+            string file = Path.Combine(dir, "data", "sitedata.xml");
+            static string Device(string port, string stop, string lead) => $"<SerialDevice><portName>{port}</portName><baudRate>9600</baudRate><stopCommand>{stop}</stopCommand><leadCommand>{lead}</leadCommand></SerialDevice>";
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<serialDevices />", "<serialDevices>" + Device(Path.Combine(dir, "none"), "X", "X") + Device(x1, "STOP&#xD;", "LEAD&#xD;") + "</serialDevices>"));
+            TestScreen.Boot(dir);
             DataManager.Instance.bCloseOperation = true;
 
             UIOperationControl.Instance.OnBtnStartService();
@@ -252,7 +256,7 @@ public class PcTests : IDisposable
         pc.DeviceTable.ClickCell(0, 1);
         pc.DeleteRow();
         pc.DeviceTable.ClickCell(1, 1);
-        pc.MoveSelectedRow(true);
+        pc.transform.Find("Button up").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         UIMenu.Instance.OnClickExitPCs();   // the page's exit hook saves the group
 
         TestScreen.Boot(dir);
@@ -261,7 +265,7 @@ public class PcTests : IDisposable
         string Row(int r) => string.Join(",", t.data[r].elements.Take(4).Select(e => e.value));
         Assert.Equal(("1,PC2,00:00:00:00:00:02,127.0.0.3", "2,PC1,00:00:00:00:00:01,127.0.0.2"), (Row(0), Row(1)));
         t.ClickCell(0, 1);
-        PCManager.Instance.MoveSelectedRow(false);
+        PCManager.Instance.transform.Find("Button down").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.Equal(("1,PC1,00:00:00:00:00:01,127.0.0.2", "2,PC2,00:00:00:00:00:02,127.0.0.3"), (Row(0), Row(1)));
         for (int i = 0; i < 11; i++) PCManager.Instance.PushRowBottom();
         Assert.Equal(12, t.data.Count);   // the 11th add is refused with a plain notice

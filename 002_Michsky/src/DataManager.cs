@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using DoorClose;
 using UnityEngine;
 
 /// <summary>
@@ -28,11 +29,12 @@ public class SiteData
     public bool bCloseOperation;
     public string m_draftFilePath = "";
     public List<ActorArrangeData> ActorArrangeList = new List<ActorArrangeData>();
+    public List<SerialGroup.SerialDevice> serialDevices = new List<SerialGroup.SerialDevice>();
 }
 
 /// <summary>
-/// The model: loads the site data in Awake, puts the saved switches, times, floor plan and actors back
-/// on the operation screen one frame later (after every Start), saves on request.
+/// The model: loads the site data in Awake, hands the serial devices to SerialGroup, puts the saved switches,
+/// times, floor plan and actors back on the operation screen one frame later (after every Start), saves on request.
 /// </summary>
 public class DataManager : MonoBehaviour
 {
@@ -55,6 +57,7 @@ public class DataManager : MonoBehaviour
     public bool bCloseOperation;
     public string m_draftFilePath;
     public List<ActorArrangeData> ActorArrangeList;
+    public List<SerialGroup.SerialDevice> serialDevices;
 
     public List<PlayerInfo> listPlayerInfo = new List<PlayerInfo>();
     public List<PlayerInfo> _ComPlayerData => listPlayerInfo;
@@ -70,6 +73,7 @@ public class DataManager : MonoBehaviour
 
     IEnumerator Start()
     {
+        SerialGroup.Instance.devices = serialDevices;
         yield return null;
         var op = UIOperationControl.Instance;
         op.SetPcModeSwitch(bSendWolPower);

@@ -48,6 +48,8 @@ public class MediaPlayerManager : MonoBehaviour
     public void OnProcessFileListByDirectory()
     {
         onFileList.Clear();
+        var lastStatus = new Dictionary<string, string>();   // each player's status (row uid = netID) stays
+        foreach (Datum old in PlayerTable.data) lastStatus[old.uid] = old.elements[8].value;
         PlayerTable.data.Clear(true);
         foreach (PlayerInfo p in DataManager.Instance.listPlayerInfo)
         {
@@ -65,7 +67,7 @@ public class MediaPlayerManager : MonoBehaviour
             d.elements.Add(p.macAddr);
             d.elements.Add(p.playerIP);
             foreach (string key in new[] { "play", "stop", "send", "check", "remote" }) d.elements.Add(key);
-            d.elements.Add("");
+            d.elements.Add(lastStatus.TryGetValue(d.uid, out string status) ? status : "");
             PlayerTable.data.Insert(PlayerTable.data.Count, d);
         }
         PlayerTable.UpdateContents();

@@ -458,6 +458,7 @@ public class PCManager : MonoBehaviour
             }
 
             DeviceTable.UpdateContents();
+            SaveTableToContent();
             SelectedRowIndex = -1;
 
             UIGroupControl.Instance.OnDirtySave();

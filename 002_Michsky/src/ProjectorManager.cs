@@ -514,6 +514,7 @@ public class ProjectorManager : MonoBehaviour
             }
 
             ProjectorTable.UpdateContents();
+            SyncItemsFromTable();
 
             this.SelectedRow = -1;
 
@@ -528,7 +529,7 @@ public class ProjectorManager : MonoBehaviour
     {
         int size = ProjectorTable.data.Count;
 
-        GroupData.itemProjectorDatas = new List<ItemDatum>();
+        List<ItemDatum> rows = new List<ItemDatum>();
 
         if (size > 0)
         {
@@ -551,9 +552,10 @@ public class ProjectorManager : MonoBehaviour
                 }
 
 
-                GroupData.itemProjectorDatas.Add(therow);
+                rows.Add(therow);
             }
         }
+        GroupData.itemProjectorDatas = rows;
 
         Debug.Log("[projector] >OnMakeTableData count :" + GroupData.itemProjectorDatas.Count);
     }

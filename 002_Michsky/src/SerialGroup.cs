@@ -6,6 +6,7 @@ using UnityEngine;
 namespace DoorClose
 {
     // The site's serial control devices: each gets its STOP command at operation start and its LEAD command at the end.
+    // The devices are kept with the site data (DataManager.serialDevices), which hands them on at start.
     public class SerialGroup : MonoBehaviour
     {
         [Serializable]

@@ -711,6 +711,7 @@ public class UIOperationControl : MonoBehaviour
 
         StartButton.interactable = true;
         StopButton.interactable = true;
+        OnDelayPreojectCheck();
     }
 
     void OnDelayPreojectCheck()
@@ -1108,6 +1109,9 @@ public class UIOperationControl : MonoBehaviour
             {
                 Destroy(ActorItems[i].gameObject);
                 ActorItems.RemoveAt(i);
+                // the rows below it move up one number
+                foreach (ItemOperation a in ActorItems)
+                    if (a.type == _type && int.Parse(a.refUnitUid) > int.Parse(itemDatum.datas[0])) a.refUnitUid = (int.Parse(a.refUnitUid) - 1).ToString();
 
                 RefreshActorArrangement();
                 break;

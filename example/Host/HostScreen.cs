@@ -49,6 +49,8 @@ public static class HostScreen
         pm.StatusMessages = new[] { "", "", "" };
         Btn(pages[3].transform, "Button add", pm.PushRowBottom);
         Btn(pages[3].transform, "Button delete", pm.DeleteRow);
+        Btn(pages[3].transform, "Button up", () => pm.MoveSelectedRow(true));
+        Btn(pages[3].transform, "Button down", () => pm.MoveSelectedRow(false));
         Btn(pages[3].transform, "Button exit", menu.OnClickExitProjectors);
 
         pages[4].AddComponent<UIPcControl>();
@@ -59,6 +61,8 @@ public static class HostScreen
         pc.StatusMessages = new[] { "" };
         Btn(pages[4].transform, "Button add", pc.PushRowBottom);
         Btn(pages[4].transform, "Button delete", pc.DeleteRow);
+        Btn(pages[4].transform, "Button up", () => pc.MoveSelectedRow(true));
+        Btn(pages[4].transform, "Button down", () => pc.MoveSelectedRow(false));
         Btn(pages[4].transform, "Button exit", menu.OnClickExitPCs);
 
         BuildSettings(pages[5].transform);
@@ -192,6 +196,7 @@ public static class HostScreen
         }
 
         var license = Obj("License", root).AddComponent<LicenseActivation>();
+        license.RunSerialMaker = false;   // the key maker is a Windows program that this host can't run
         license.LicensePanel = Obj("LicensePanel", license.transform);
         var panel = license.LicensePanel.transform;
         license.StatusText = Txt(panel, "StatusText");
