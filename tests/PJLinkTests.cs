@@ -36,7 +36,6 @@ public class PJLinkTests : IDisposable
 
     static string Status(int row) => ProjectorManager.Instance.ProjectorTable.data[row].elements[8].value;
     static void Click(int row, int col) => ProjectorManager.Instance.ProjectorTable.ClickCell(row, col);
-    static void Press(Component page, string button) => page.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     static bool Until(Func<bool> condition) => FrameDriver.RunUntil(condition, 3, 0.02f, true);
 
     static SiteProjector Projector(string address, string password = "")
@@ -186,7 +185,7 @@ public class PJLinkTests : IDisposable
         Click(0, 1);
         pm.DeleteRow();
         Click(1, 1);
-        Press(pm, "Button up");
+        TestScreen.Press(pm, "Button up");
         UIMenu.Instance.OnClickExitProjectors();   // the page's exit hook saves the group
 
         Screen();
@@ -194,7 +193,7 @@ public class PJLinkTests : IDisposable
         Assert.Equal(2, ProjectorManager.Instance.GetRowCount());
         Assert.Equal(("1,P2,127.0.0.33,pw", "2,P1,127.0.0.32,"), (Row(0), Row(1)));
         Click(0, 1);
-        Press(ProjectorManager.Instance, "Button down");
+        TestScreen.Press(ProjectorManager.Instance, "Button down");
         Assert.Equal(("1,P1,127.0.0.32,", "2,P2,127.0.0.33,pw"), (Row(0), Row(1)));
         for (int i = 0; i < 29; i++) ProjectorManager.Instance.PushRowBottom();
         Assert.Equal(30, ProjectorManager.Instance.GetRowCount());   // the 29th add is refused with a plain notice

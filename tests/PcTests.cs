@@ -256,7 +256,7 @@ public class PcTests : IDisposable
         pc.DeviceTable.ClickCell(0, 1);
         pc.DeleteRow();
         pc.DeviceTable.ClickCell(1, 1);
-        pc.transform.Find("Button up").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        TestScreen.Press(pc, "Button up");
         UIMenu.Instance.OnClickExitPCs();   // the page's exit hook saves the group
 
         TestScreen.Boot(dir);
@@ -265,7 +265,7 @@ public class PcTests : IDisposable
         string Row(int r) => string.Join(",", t.data[r].elements.Take(4).Select(e => e.value));
         Assert.Equal(("1,PC2,00:00:00:00:00:02,127.0.0.3", "2,PC1,00:00:00:00:00:01,127.0.0.2"), (Row(0), Row(1)));
         t.ClickCell(0, 1);
-        PCManager.Instance.transform.Find("Button down").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        TestScreen.Press(PCManager.Instance, "Button down");
         Assert.Equal(("1,PC1,00:00:00:00:00:01,127.0.0.2", "2,PC2,00:00:00:00:00:02,127.0.0.3"), (Row(0), Row(1)));
         for (int i = 0; i < 11; i++) PCManager.Instance.PushRowBottom();
         Assert.Equal(12, t.data.Count);   // the 11th add is refused with a plain notice

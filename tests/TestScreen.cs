@@ -12,4 +12,7 @@ static class TestScreen
         HostScreen.Build();
         Assert.True(FrameDriver.RunUntil(() => UIOperationControl.Instance.isLoaded, 5));
     }
+
+    // a click on the button of that name on the page that holds the component
+    public static void Press(Component page, string button) => page.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 }

@@ -1110,8 +1110,9 @@ public class UIOperationControl : MonoBehaviour
                 Destroy(ActorItems[i].gameObject);
                 ActorItems.RemoveAt(i);
                 // the rows below it move up one number
+                int removed = int.Parse(itemDatum.datas[0]);
                 foreach (ItemOperation a in ActorItems)
-                    if (a.type == _type && int.Parse(a.refUnitUid) > int.Parse(itemDatum.datas[0])) a.refUnitUid = (int.Parse(a.refUnitUid) - 1).ToString();
+                    if (a.type == _type && int.Parse(a.refUnitUid) > removed) a.refUnitUid = (int.Parse(a.refUnitUid) - 1).ToString();
 
                 RefreshActorArrangement();
                 break;
