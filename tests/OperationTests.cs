@@ -119,6 +119,9 @@ public class OperationTests
         Assert.True(D.bWen && D.bSendScheduleMode && Op.isScheduleModeOn && D.IsUsingByDay);
         Edit(card.rowEndFields[2].hour, "20");
         Edit(card.commonStartField.hour, "07");
+        card.commonStartField.min.Select();
+        Edit(card.commonStartField.min, "75");
+        Assert.Equal((59, "59"), (D.startMin, card.commonStartField.min.text));
         Assert.Equal((20, 7, 7), (D.m_dayScheduleDatas[2].endHour, D.startHour, Op.startHour));
         D.bFri = true; D.endMin = 33;
         FrameDriver.RunFor(0.6f);
@@ -251,17 +254,27 @@ public class OperationTests
     }
 
     [Fact]
-    public void LicenceDialog_OpensAndClosingItUnverifiedQuits()
+    public void LicenceDialog_RefusesATypedKeySendsTheMailRequestAndQuitsWhenClosedUnverified()
     {
         Boot();
         bool? result = null;
-        SerialNumber_Dialog.ShowDialog("Licence", "", onVerify: v => result = v);
+        (string id, string mail) request = default;
+        SerialNumber_Dialog.ShowDialog("Licence", "", onVerify: v => result = v, onSendMail: (id, mail) => request = (id, mail));
+        GUILayout.Type(1, "user@example.com");
+        GUILayout.Type(2, "ABCD-1234");
         FrameDriver.Step(0.02f);
-        Assert.Equal(1, Count("license status : False"));
-        var dialog = UnityEngine.Object.FindObjectOfType<SerialNumber_Dialog>();
-        dialog.Close();
+        Assert.EndsWith("ABCD-1234", LicenseValidator.SerialNumberKey);
+        Assert.Contains("License - NOT VALID!", GUILayout.Labels);
+        GUILayout.Press("메일로 라이센스 요청하기 (Send license email request)");
+        FrameDriver.Step(0.02f);
+        Assert.Equal((LicenseValidator.HardwareID, "user@example.com"), request);
+        GUILayout.Press("OK");
+        FrameDriver.Step(0.02f);
+        Input.PressKey(KeyCode.Escape);
+        FrameDriver.Step(0.02f);
+        Assert.Contains("License - NOT VALID!", GUILayout.Labels);
         Assert.Equal((null, false), (result, Application.QuitRequested));
-        UnityEngine.Object.Destroy(dialog.gameObject);
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SerialNumber_Dialog>().gameObject);
         FrameDriver.Step(0.02f);
         Assert.Equal((false, true), (result, Application.QuitRequested));
     }

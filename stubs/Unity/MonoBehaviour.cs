@@ -110,7 +110,9 @@ namespace UnityEngine
             foreach (var b in list) if (b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "Update");
             foreach (var b in list) if (!b.destroyed) b.Tick();
             foreach (var b in list) if (b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "LateUpdate");
+            GUILayout.BeginFrame();
             foreach (var b in list) if (b.started && !b.destroyed && b.isActiveAndEnabled) Message(b, "OnGUI");
+            GUILayout.EndFrame(); Input.EndFrame();
             foreach (var o in destroyQueue.ToArray()) { destroyQueue.Remove(o); DestroyNow(o); }
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity's static services: Debug (console + kept lines, thread-safe), Time (from the frame
 // step), Application (dataPath settable, Quit sets QuitRequested), Resources (a registry the host fills),
-// SceneManager (records the scene name), Screen, SystemInfo, Input (no keys pressed), Random, LayerMask,
-// and IMGUI (GUI/GUILayout draw nothing: buttons return false, text fields return their text).
+// SceneManager (records the scene name), Screen, SystemInfo, Input, Random, LayerMask, and IMGUI (nothing
+// is drawn). Host side: GUILayout.Labels are the labels of the last OnGUI pass; Input.PressKey,
+// GUILayout.Press (a button by its text) and GUILayout.Type (the n-th text control) act in the next frame.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -111,7 +112,10 @@ namespace UnityEngine
 
     public sealed class Input
     {
-        public static bool GetKeyDown(KeyCode key) => false;
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        public static void PressKey(KeyCode key) => down.Add(key);
+        internal static void EndFrame() => down.Clear();
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool touchSupported => false;
         public static bool multiTouchEnabled => false;
     }
@@ -140,6 +144,17 @@ namespace UnityEngine
     public sealed class GUILayoutOption { }
     public class GUILayout
     {
+        static readonly List<string> labels = new List<string>();
+        static readonly Dictionary<int, string> typing = new Dictionary<int, string>();
+        static string pressing;
+        static int controls;
+        public static string[] Labels => labels.ToArray();
+        public static void Press(string buttonText) => pressing = buttonText;
+        public static void Type(int textControl, string text) => typing[textControl] = text;
+        internal static void BeginFrame() { labels.Clear(); controls = 0; }
+        internal static void EndFrame() { pressing = null; typing.Clear(); }
+        static string Edit(string text) => typing.TryGetValue(controls++, out string typed) ? text + typed : text;
+
         public static void BeginArea(Rect screenRect, GUIStyle style) { }
         public static void EndArea() { }
         public static void BeginHorizontal() { }
@@ -147,11 +162,16 @@ namespace UnityEngine
         public static void BeginVertical() { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) => labels.Add(text);
         public static void Box(string text) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static string TextField(string text) => text;
-        public static string TextArea(string text) => text;
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            if (!GUI.enabled || text != pressing) return false;
+            pressing = null;
+            return true;
+        }
+        public static string TextField(string text) => Edit(text);
+        public static string TextArea(string text) => Edit(text);
         public static void Space(float pixels) { }
         public static GUILayoutOption Width(float width) => new GUILayoutOption();
     }

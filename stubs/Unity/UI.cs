@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI), UnityEvents (UnityEngine.Events) and the event-system
 // interfaces (UnityEngine.EventSystems). Nothing is drawn; the host side of a click or an edit is
-// Button.onClick.Invoke(), InputField.text = .. then onEndEdit.Invoke(text), Slider.value = ..
+// Button.onClick.Invoke(), InputField.text = .. then onEndEdit.Invoke(text) (which ends the field's focus before
+// the listeners run, as in Unity), Slider.value = ..
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,6 +124,7 @@ namespace UnityEngine.UI
         public int selectionAnchorPosition { get; set; }
         public int selectionFocusPosition { get; set; }
         public bool isFocused => focused;
+        public InputField() => onEndEdit.AddListener(_ => focused = false);
 
         // As in Unity, a set text is made single-line, validated by the content type and cut at the limit.
         public string text
