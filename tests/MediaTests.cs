@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -8,25 +6,10 @@ using UnityEngine;
 using Xunit;
 
 // The media page and the file streaming server, on loopback with the site's stand-in player.
-public class MediaTests : IDisposable
+public class MediaTests : PlayerScreenTest
 {
-    readonly string dir = Directory.CreateTempSubdirectory("media-").FullName;
     readonly ConcurrentQueue<PacketCommand> got = new ConcurrentQueue<PacketCommand>();
-    readonly List<SitePlayer> players = new List<SitePlayer>();
 
-    public MediaTests()
-    {
-        TestScreen.Boot(dir);
-    }
-
-    public void Dispose()
-    {
-        players.ForEach(p => p.Close());
-        FrameDriver.Reset();
-        Directory.Delete(dir, true);
-    }
-
-    static bool Run(Func<bool> until, float seconds = 5f) => FrameDriver.RunUntil(until, seconds, realTime: true);
     static UIMediaPlayerControl Ui => UIMediaPlayerControl.Instance;
     static int Notices => Debug.Lines.Count(l => l == "[Warning] >log: ");
 

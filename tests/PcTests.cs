@@ -14,26 +14,8 @@ using Xunit;
 using Debug = UnityEngine.Debug;
 
 // PCs, the players server and the serial devices, on loopback with the site's stand-in player.
-public class PcTests : IDisposable
+public class PcTests : PlayerScreenTest
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "pcs-" + Guid.NewGuid().ToString("N"));
-    readonly List<SitePlayer> players = new List<SitePlayer>();
-
-    public PcTests()
-    {
-        Directory.CreateDirectory(dir);
-        TestScreen.Boot(dir);
-    }
-
-    public void Dispose()
-    {
-        players.ForEach(p => p.Close());
-        FrameDriver.Reset();
-        Directory.Delete(dir, true);
-    }
-
-    static bool Run(Func<bool> until, float seconds = 5f) => FrameDriver.RunUntil(until, seconds, realTime: true);
-
     static List<PlayerInfo> Connected => DataManager.Instance.listPlayerInfo;
 
     // a stand-in player that keeps what it receives as "Command|field|..."
