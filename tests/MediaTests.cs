@@ -67,9 +67,10 @@ public class MediaTests : PlayerScreenTest
         Join();
         Ui.OnEnterMenu();
         Click(5);
-        string shown = "";
-        Assert.True(Run(() => { shown = Ui.ProgressText.text == "" ? shown : Ui.ProgressText.text; return !Ui.IsFileSending; }));
-        Assert.EndsWith("/2", shown);
+        Assert.True(Run(() => FileStreamingServer.Instance.seedstatus == TransferState.Sending));
+        Ui.UpdateProgress();   // the page's own Update, called here: the files can all go within the next frame
+        Assert.EndsWith("/2", Ui.ProgressText.text);
+        Assert.True(Run(() => !Ui.IsFileSending));
         Assert.Equal(a, File.ReadAllBytes(Path.Combine(dir, "received", "a.bin")));
         Assert.Equal(b, File.ReadAllBytes(Path.Combine(dir, "received", "b.txt")));
         Assert.Equal((1f, 2, 2), (Ui.CurrentPlayer.uplodProgress, Ui.CurrentPlayer.curfile, Ui.CurrentPlayer.filecount));
