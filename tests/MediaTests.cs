@@ -2,6 +2,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -103,7 +105,12 @@ public class MediaTests : PlayerScreenTest
         players[1].Received += (c, f) => { if (c == PacketCommand.S2C_FileTransInfo) endsBeforeSecond = Debug.Lines.Count(l => l.Contains("file send end")); };
         Ui.OnEnterMenu();
         Ui.OnAllQuery_FileSend();
+        int notices = Notices;
+        Ui.OnAllQuery_FileSend();   // again while the first runs: refused
+        Assert.Equal(notices + 1, Notices);
         Assert.True(Run(() => Debug.Lines.Any(l => l.Contains("File All send name :PC2 end"))));
+        FrameDriver.RunFor(0.3f, realTime: true);
+        Assert.Equal(1, Debug.Lines.Count(l => l.Contains("File All send name :PC2 end")));
         Assert.Equal(1, endsBeforeSecond);
         Assert.Equal(a, File.ReadAllBytes(Path.Combine(dir, "received", "a.bin")));
         Assert.Equal(b, File.ReadAllBytes(Path.Combine(dir, "received", "b.txt")));
@@ -131,11 +138,16 @@ public class MediaTests : PlayerScreenTest
     [Fact]
     public void ServerTestCaseLogsConnectAndDisconnect()
     {
-        new GameObject("ServerTestCase").AddComponent<ServerTestCase>();
+        var server = new GameObject("ServerTestCase").AddComponent<ServerTestCase>();
         FrameDriver.Step(0.02f);
         var client = new TcpClient("127.0.0.1", 14242);
         Assert.True(Run(() => Debug.Lines.Contains("[Log] Client connected")));
         client.Close();
         Assert.True(Run(() => Debug.Lines.Contains("[Log] Client disconnected")));
+        // destroyed: the port is closed and the tick thread ends
+        Object.Destroy(server.gameObject);
+        FrameDriver.Step(0.02f);
+        Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 14242));
+        Assert.True(((Thread)typeof(ServerTestCase).GetField("handleThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server)).Join(1000));
     }
 }

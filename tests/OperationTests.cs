@@ -40,6 +40,10 @@ public class OperationTests
         Op.ScheduleModeSwitch.IsOn = true;
         Assert.True(D.bTue && D.bSendScheduleMode && Op.ScheduleModeSwitch.IsOn);
         Assert.Equal(1, Count("OnStart_ScheduleMode"));
+        Op.TuesdaySwitch.IsOn = false;   // no day left: switching off still ends the schedule
+        Op.ScheduleModeSwitch.IsOn = false;
+        Assert.False(D.bSendScheduleMode || Op.isScheduleModeOn);
+        Assert.Equal(1, Count("OnEnd_ScheduleMode"));
     }
 
     [Fact]
@@ -75,6 +79,9 @@ public class OperationTests
             FrameDriver.RunFor(1.5f);
             Assert.Equal((1, 1, 1), (Count(">OnBtnStartService"), Count(">OnBtnStopService"), Count("###[start SerialReset")));
         }
+        Op.scheduleBaseDay = -1;   // the next day, at the same minute: all three once more
+        FrameDriver.RunFor(1.5f);
+        Assert.Equal((2, 2, 2), (Count(">OnBtnStartService"), Count(">OnBtnStopService"), Count("###[start SerialReset")));
     }
 
     [Fact]

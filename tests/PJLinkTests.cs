@@ -57,6 +57,11 @@ public class PJLinkTests : IDisposable
             Assert.Equal(1, p.Power);
             Click(0, 6);
             Assert.True(Until(() => Status(0) == "[전원 켜짐] [Power ON]"));
+            // five seconds after the last reply the connection closes without holding up the frames
+            var unit = UnityEngine.Object.FindObjectOfType<unitPJLink>();
+            var watch = Stopwatch.StartNew();
+            Assert.True(FrameDriver.RunUntil(() => unit.isEndCommand, 6, 0.5f));
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 1000);
         }
         finally { p.Stop(); }
     }

@@ -246,7 +246,7 @@ public class PcTests : PlayerScreenTest
         Assert.True(Run(() => UIOperationControl.Instance.isLoaded && t.data.Count == 2));
         string Row(int r) => string.Join(",", t.data[r].elements.Take(4).Select(e => e.value));
         Assert.Equal(("1,PC2,00:00:00:00:00:02,127.0.0.3", "2,PC1,00:00:00:00:00:01,127.0.0.2"), (Row(0), Row(1)));
-        t.ClickCell(0, 1);
+        t.ClickRow(0);   // a click beside the cells selects the row too
         TestScreen.Press(PCManager.Instance, "Button down");
         Assert.Equal(("1,PC1,00:00:00:00:00:01,127.0.0.2", "2,PC2,00:00:00:00:00:02,127.0.0.3"), (Row(0), Row(1)));
         for (int i = 0; i < 11; i++) PCManager.Instance.PushRowBottom();

@@ -212,6 +212,14 @@ public class WidgetTests
         m.sliderColors = UIManager.ThemeType.CUSTOM;
         var custom = MakeSlider();
         Assert.Equal((Color.red, Color.blue, new Color(0, 1, 0, 0.5f)), (custom.FillImage.color, custom.HandleImage.color, custom.LabelText.color));
+
+        // an empty slot: the manager from Resources styles them at once
+        Resources.Register("MUIP Manager", m);
+        Assert.Equal(Color.red, Wired<UIManagerProgressBar>(c => c.FillImage = New<Image>()).FillImage.color);
+        Assert.Equal(Color.red, Wired<UIManagerProgressBarLoop>(c => c.FillImage = New<Image>()).FillImage.color);
+        Assert.Equal(Color.gray, Wired<UIManagerScrollbar>(c => c.BackgroundImage = New<Image>()).BackgroundImage.color);
+        Assert.Equal(Color.black, Wired<UIManagerTooltip>(c => c.BackgroundImage = New<Image>()).BackgroundImage.color);
+        Assert.Equal(Color.gray, Wired<UIManagerSlider>(c => c.BackgroundImage = New<Image>()).BackgroundImage.color);
     }
 
     [Fact]
@@ -289,13 +297,14 @@ public class WidgetTests
         FrameDriver.Reset();
         var t = typeof(BlobImage).Assembly.GetType("DebugLogger"); // internal class
         object logger = t.GetMethod("GetInstance").Invoke(null, null);
-        void Log(string s) => t.GetMethod("Log").Invoke(logger, new object[] { s });
+        void Log(object s) => t.GetMethod("Log").Invoke(logger, new object[] { s });
         t.GetProperty("isUseConsole").SetValue(logger, true);
         Log("server Start"); Log("server Start done");
         Assert.EndsWith("server Start\nserver Start done\n", (string)t.GetProperty("consoleInfo").GetValue(logger));
         Assert.Empty(Debug.Lines);
         t.GetProperty("isUseConsole").SetValue(logger, false);
         Log("to the log");
-        Assert.Equal(new[] { "[Log] to the log" }, Debug.Lines);
+        Log(42);
+        Assert.Equal(new[] { "[Log] to the log", "[Log] 42" }, Debug.Lines);
     }
 }

@@ -68,7 +68,7 @@ class DebugLogger
         }
         else
         {
-            Debug.Log((string)a);
+            Debug.Log(a);
         }
     }
 }

@@ -185,6 +185,8 @@ public class PCManager : MonoBehaviour
         item.elements[3].value = newValue;
         
         SaveTableToContent();
+
+        UIGroupControl.Instance.OnDirtySave();
     }
 
     private void OnInputFieldChange3(Datum item, Column column, string oldValue, string newValue)
@@ -193,6 +195,8 @@ public class PCManager : MonoBehaviour
         item.elements[2].value = newValue;
         
         SaveTableToContent();
+
+        UIGroupControl.Instance.OnDirtySave();
     }
 
     public void OnAddSendFile()
@@ -227,7 +231,7 @@ public class PCManager : MonoBehaviour
             SelectedRow = item;
             SelectedUid = item.uid;
             SelectedRowIndex = FindRowByUid(item.uid);
-            SelectedColumn = System.Convert.ToInt32(name);
+            SelectedColumn = column != null ? System.Convert.ToInt32(name) : -1;
             SelectedName = GetRowName(SelectedRowIndex);
             SelectedAddress = GetRowAddress(SelectedRowIndex);
             SelectedMac = GetRowMac(SelectedRowIndex);
@@ -325,6 +329,7 @@ public class PCManager : MonoBehaviour
                 temp2 = SavedContent.itemPCDatas[i - 1];
                 SavedContent.itemPCDatas[i - 1] = temp;
                 SavedContent.itemPCDatas[i] = temp2;
+                SelectedRowIndex = i - 1;
                 break;
             }
         }
@@ -352,6 +357,7 @@ public class PCManager : MonoBehaviour
                 temp2 = SavedContent.itemPCDatas[i + 1]; //next
                 SavedContent.itemPCDatas[i + 1] = temp;
                 SavedContent.itemPCDatas[i] = temp2;
+                SelectedRowIndex = i + 1;
                 break;
             }
         }

@@ -137,6 +137,8 @@ public class ProjectorManager : MonoBehaviour
         datum.elements[2].value = newValue;
        
         SyncItemsFromTable();
+
+        UIGroupControl.Instance.OnDirtySave();
     }
 
     private void OnInputFieldChange3(Datum datum, Column column, string oldValue, string newValue)
@@ -145,6 +147,8 @@ public class ProjectorManager : MonoBehaviour
         datum.elements[3].value = newValue;
        
         SyncItemsFromTable();
+
+        UIGroupControl.Instance.OnDirtySave();
     }
 
 
@@ -188,6 +192,7 @@ public class ProjectorManager : MonoBehaviour
 
                 this.GroupData.itemProjectorDatas[i - 1] = data0;
                 this.GroupData.itemProjectorDatas[i] = data1;
+                SelectedRow = i - 1;
 
                 break;
             }
@@ -218,6 +223,7 @@ public class ProjectorManager : MonoBehaviour
 
                 this.GroupData.itemProjectorDatas[i + 1] = data0;
                 this.GroupData.itemProjectorDatas[i] = data2;
+                SelectedRow = i + 1;
 
 
                 break;
@@ -255,7 +261,7 @@ public class ProjectorManager : MonoBehaviour
                         {
                             StatusMessages[0] = "[전원 꺼짐]";
                         }
-                        row.elements[8].value = getAllResultMsg();
+                        row.elements[8].value = ComposeCommStatus(row.elements[2].value);
                     }
                 }
             }
@@ -399,7 +405,7 @@ public class ProjectorManager : MonoBehaviour
 
             SelectedUid = datum.uid;
             SelectedRow = FindRowIndexByUid(datum.uid);
-            SelectedColumn = System.Convert.ToInt32(columnText);
+            SelectedColumn = column != null ? System.Convert.ToInt32(columnText) : -1;
 
             SelectedAddress = GetAddressAt(SelectedRow);
             print("You Clicked addr: " + SelectedAddress);

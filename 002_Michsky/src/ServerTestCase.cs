@@ -16,6 +16,8 @@ public class ServerTestCase : LidgrenPeer
 
 	private Thread handleThread;
 
+	private volatile bool running;
+
 	private object serverLogLock = new object();
 
 	private Dictionary<int, Action<IncomingMessage>> actionDic = new Dictionary<int, Action<IncomingMessage>>();
@@ -41,6 +43,7 @@ public class ServerTestCase : LidgrenPeer
         Disconnected += onDisconnected;
 
         //create the handle thread
+        running = true;
         if (handleThread == null)
         {
             handleThread = new Thread(RunThread);
@@ -95,12 +98,12 @@ public class ServerTestCase : LidgrenPeer
 	}
 
     /// <summary>
-    /// Runs forever on the background thread, ticking each connection whose Tag is a
-    /// StreamingClient.
+    /// Runs on its own thread until the component is destroyed, ticking each connection whose Tag
+    /// is a StreamingClient.
     /// </summary>
     void RunThread()
     {
-        while (true)
+        while (running)
         {
             // The lock is held for the whole pass over the connections.
             lock (serverLogLock)
@@ -137,5 +140,11 @@ public class ServerTestCase : LidgrenPeer
 	// Update is called once per frame
 	void Update () {
 		ProcessMessages();
+	}
+
+	void OnDestroy()
+	{
+		running = false;
+		if (server != null) server.Shutdown();
 	}
 }

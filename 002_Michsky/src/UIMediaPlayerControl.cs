@@ -346,7 +346,11 @@ public class UIMediaPlayerControl : MonoBehaviour
     {
         Debug.Log("[uimediaplayer] OnAllQuery_FileSend");
 
-        if (MediaPlayerManager.Instance.OnGetPlayerListCnt() > 0)
+        if (IsFileSending)
+        {
+            CMSManager.Instance.OnPrintlog("", true);
+        }
+        else if (MediaPlayerManager.Instance.OnGetPlayerListCnt() > 0)
         {
             StartCoroutine("_FileSendProcess");
         }

@@ -204,6 +204,8 @@ public class UIOperationControl : MonoBehaviour
 
         isStartTriggered = false;
         isStopTriggered = false;
+        currentResetHour = -1;
+        currentResetMinute = -1;
 
     }
 
@@ -372,7 +374,7 @@ public class UIOperationControl : MonoBehaviour
 
         if (StartTimePicker)
         {
-            StartTimePicker.m_curTime = new DateTime(StartTimePicker.m_curTime.Year + 1, StartTimePicker.m_curTime.Month, StartTimePicker.m_curTime.Day, hour, min, StartTimePicker.m_curTime.Second);
+            StartTimePicker.m_curTime = new DateTime(StartTimePicker.m_curTime.Year, StartTimePicker.m_curTime.Month, StartTimePicker.m_curTime.Day, hour, min, StartTimePicker.m_curTime.Second);
             StartTimePicker.ProcessTimeInput();
         }
     }
@@ -384,7 +386,7 @@ public class UIOperationControl : MonoBehaviour
 
         if (EndTimePicker)
         {
-            EndTimePicker.m_curTime = new DateTime(EndTimePicker.m_curTime.Year + 1, EndTimePicker.m_curTime.Month, EndTimePicker.m_curTime.Day, hour, min, EndTimePicker.m_curTime.Second);
+            EndTimePicker.m_curTime = new DateTime(EndTimePicker.m_curTime.Year, EndTimePicker.m_curTime.Month, EndTimePicker.m_curTime.Day, hour, min, EndTimePicker.m_curTime.Second);
             EndTimePicker.ProcessTimeInput();
         }
     }
@@ -583,7 +585,7 @@ public class UIOperationControl : MonoBehaviour
     /// <summary>스위치 값이 변경됐을 때 바꿔주는 함수</summary>
     protected virtual void OnRunScheduleModeSwitchChanged(bool isOn)
     {
-        if (!isSelectDay())
+        if (!isScheduleModeOn && !isSelectDay())
         {
             CMSManager.Instance.UpdateSiteProcessTxt("", true);
             SetScheduleModeSwitch(false);

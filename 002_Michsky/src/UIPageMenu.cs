@@ -33,13 +33,12 @@ public class UIMenu : MonoBehaviour
 
 	/// <summary>
 	/// Instance is set in Awake, before Start, so button handlers that route through Instance can
-	/// rely on it. The second Init call applies recycling, safe mode and verbose logging, and
-	/// reserves room for 200 tweeners and 10 sequences.
+	/// rely on it. Init applies recycling, safe mode and verbose logging, and reserves room for
+	/// 200 tweeners and 10 sequences; DOTween takes the settings of its first Init only.
 	/// </summary>
 	public void InitDOTween()
 	{
 		Instance = this;
-		DOTween.Init(); //일단 초기화는 해주자.
 		DOTween.Init(true, true, LogBehaviour.Verbose).SetCapacity(200, 10);
 	}
 	    
@@ -315,13 +314,14 @@ public class UIMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps only the latest launched process; each call replaces the previous reference.
+    /// Keeps only the latest launched process; each call disposes and replaces the previous one.
     /// </summary>
     public Process ToolProcess;
 
     public void StartProcess(string filename, string workingDirectory, string arguments)
     {
         // 프로세스 만들기
+        if (ToolProcess != null) ToolProcess.Dispose();
         ToolProcess = new Process();
 
         // 파일 네임에는 실행할 파일의 전체 경로를 넣어줍니다.
@@ -356,6 +356,7 @@ public class UIMenu : MonoBehaviour
 
         // 프로세스를 구동해줍니다.
         ToolProcess.Start();
+        ToolProcess.BeginErrorReadLine();
 
         Debug.Log("<color=green> [playmgr] process start fileName:" + filename + " </color>");
     }

@@ -154,12 +154,13 @@ public class unitPJLink : MonoBehaviour
         //하드웨어에서 수신된 처리
         if (queue.Count > 0)
         {
-            string sCmd = queue.Dequeue();
-            Debug.Log("[index:" + this.index.ToString() + "]===> cmd :" + sCmd + " strMsg:" + strMsg);
+            string sCmd, sMsg;
+            lock (this) { sCmd = queue.Dequeue(); sMsg = queueMsg.Dequeue(); }
+            Debug.Log("[index:" + this.index.ToString() + "]===> cmd :" + sCmd + " strMsg:" + sMsg);
 
             if (sCmd == "command")
             {
-                CommandAnalyze(strMsg);
+                CommandAnalyze(sMsg);
             }
 
         }
@@ -174,6 +175,8 @@ public class unitPJLink : MonoBehaviour
     }
 
     Queue<string> queue = new Queue<string>();
+    // The reply line of each "command" entry in queue, in the same order.
+    Queue<string> queueMsg = new Queue<string>();
     #region -------------------------------------------  TCP 접속시도  -------------------------------------------
     public bool ConnectAndSend()
     {
@@ -337,9 +340,10 @@ public class unitPJLink : MonoBehaviour
                 if (SocketTcp.Connected == true)
                 {
                     SocketTcp.Shutdown(SocketShutdown.Both);
-                    // After the shutdown the caller is held for two seconds before the socket is
-                    // closed. Since this runs from Update, the frame stalls for that time.
-                    Thread.Sleep(2000);
+                    // After the shutdown the caller waits for the receive thread to end (at most
+                    // two seconds) before the socket is closed.
+                    if (ThreadTCP != null)
+                        ThreadTCP.Join(2000);
                 }
                 SocketTcp.Close();
                 SocketTcp = null;
@@ -433,8 +437,6 @@ public class unitPJLink : MonoBehaviour
             //State change
             bConnectAuthentication = false;
             isConnect = false;
-            if (q_send.Count > 0)
-                q_send.Dequeue();
         }
         catch (Exception ex)
         {
@@ -447,8 +449,6 @@ public class unitPJLink : MonoBehaviour
             //State change
             bConnectAuthentication = false;
             isConnect = false;
-            if (q_send.Count > 0)
-                q_send.Dequeue();
         }
     }
 
@@ -481,6 +481,7 @@ public class unitPJLink : MonoBehaviour
                 }
             }
         }
+        Gen.Dispose();
 
         return bres;
     }
@@ -494,6 +495,7 @@ public class unitPJLink : MonoBehaviour
         // A single read takes at most 1024 bytes. Reply lines are split on carriage returns within
         // each read.
         byte[] Buff = new byte[1024];
+        string rcvRest = "";
 
         try
         {
@@ -521,7 +523,7 @@ public class unitPJLink : MonoBehaviour
                     {
                         lock (this)
                         {
-                            string rcvStr = Encoding.UTF8.GetString(Buff, 0, ReceiveRes);
+                            string rcvStr = rcvRest + Encoding.UTF8.GetString(Buff, 0, ReceiveRes);
 
                             // Response timing is only collected when TestWaitFlag is set. It uses
                             // the millisecond component of the elapsed span, not the total
@@ -545,14 +547,14 @@ public class unitPJLink : MonoBehaviour
                         
                             // Each carriage-return-terminated line is handled in turn. A carriage
                             // return at index 0 stops the loop, and any text after the last
-                            // carriage return in this read is dropped.
+                            // carriage return is kept for the next read.
                             while (rcvStr.IndexOf("\x0D") > 0)
                             {
 
 
                                 // strMsg keeps the terminating carriage return. It is overwritten
-                                // for every line, so the main thread analyzes whatever strMsg
-                                // holds when it dequeues a "command" entry.
+                                // for every line, so each line is also queued in queueMsg for the
+                                // main thread.
                                 strMsg = rcvStr.Substring(0, rcvStr.IndexOf("\x0D") + 1);
 
                                 //If the authentication processing
@@ -590,9 +592,10 @@ public class unitPJLink : MonoBehaviour
                                 Debug.Log("[TCPReceiveThread] ===>[index:" + index.ToString() + "] RECV:" + strMsg + "\n");
 
                                 string sCmd = "command" ;
-                                // Only a tag is queued here. The reply text is passed in strMsg
-                                // and processed on the main thread in ProcessCommandQueue.
+                                // The tag and the reply text are queued here and processed on the
+                                // main thread in ProcessCommandQueue.
                                 queue.Enqueue(sCmd);
+                                queueMsg.Enqueue(strMsg);
                                 // Every received line restarts the 5-second timer that
                                 // ProcessCommandQueue checks.
                                 fCommandtime = 0;
@@ -602,6 +605,7 @@ public class unitPJLink : MonoBehaviour
                                 rcvStr = rcvStr.Remove(0, rcvStr.IndexOf("\x0D")+1);
 
                             }
+                            rcvRest = rcvStr.Substring(rcvStr.LastIndexOf("\x0D") + 1);
                         }
 
                         // TcpDisconnect 0 closes after every reply when no message is set, and 2

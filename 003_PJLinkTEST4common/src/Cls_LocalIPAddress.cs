@@ -79,7 +79,8 @@ namespace PJLinkTEST4common
 
                 // 2. less PPP.
                 if (n.NetworkInterfaceType == NetworkInterfaceType.Loopback ||
-                        n.NetworkInterfaceType == NetworkInterfaceType.Tunnel)
+                        n.NetworkInterfaceType == NetworkInterfaceType.Tunnel ||
+                        n.NetworkInterfaceType == NetworkInterfaceType.Ppp)
                     continue;
 
                 // 3. check NI
@@ -109,7 +110,8 @@ namespace PJLinkTEST4common
 
                 // 2. less PPP.
                 if (n.NetworkInterfaceType == NetworkInterfaceType.Loopback ||
-                        n.NetworkInterfaceType == NetworkInterfaceType.Tunnel)
+                        n.NetworkInterfaceType == NetworkInterfaceType.Tunnel ||
+                        n.NetworkInterfaceType == NetworkInterfaceType.Ppp)
                     continue;
 
                 IPInterfaceProperties ip = n.GetIPProperties();

@@ -1,5 +1,5 @@
 // Stands in for the SLS table widget (SLS.Widgets.Table): keeps columns and rows and calls the click and
-// edit callbacks; ClickCell/EditCell are the host side of a click or an edit on a cell (nothing is drawn).
+// edit callbacks; ClickCell/ClickRow/EditCell are the host side of a click or an edit on a cell or row (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -66,6 +66,12 @@ namespace SLS.Widgets.Table
         public void ClickCell(int row, int col)
         {
             clickRow(data[row], columns[col]);
+        }
+
+        // a click on the row outside its cells: no column
+        public void ClickRow(int row)
+        {
+            clickRow(data[row], null);
         }
 
         public void EditCell(int row, int col, string newValue)

@@ -36,6 +36,8 @@ namespace Michsky.UI.ModernUIPack
 
         void Awake()
         {
+            // Awake runs before OnEnable, so an empty slot is filled here before the first styling.
+            LoadManager();
             StartUpdate();
         }
 
@@ -50,10 +52,11 @@ namespace Michsky.UI.ModernUIPack
             {
                 try { Manager = Resources.Load<UIManager>("MUIP Manager"); }
 
-                catch
-                {
+                catch { }
+
+                // Load gives null, without throwing, when the asset is missing.
+                if (Manager == null)
                     Debug.LogWarning("No UI Manager found. Assign it manually, otherwise you'll get errors about it.", this);
-                }
             }
         }
 
