@@ -155,7 +155,7 @@ public class unitPJLink : MonoBehaviour
         if (queue.Count > 0)
         {
             string sCmd, sMsg;
-            lock (this) { sCmd = queue.Dequeue(); sMsg = queueMsg.Dequeue(); }
+            lock (this) (sCmd, sMsg) = queue.Dequeue();
             Debug.Log("[index:" + this.index.ToString() + "]===> cmd :" + sCmd + " strMsg:" + sMsg);
 
             if (sCmd == "command")
@@ -174,9 +174,8 @@ public class unitPJLink : MonoBehaviour
         isEndCommand = true;
     }
 
-    Queue<string> queue = new Queue<string>();
-    // The reply line of each "command" entry in queue, in the same order.
-    Queue<string> queueMsg = new Queue<string>();
+    // Each entry: the tag and its reply line.
+    Queue<(string, string)> queue = new Queue<(string, string)>();
     #region -------------------------------------------  TCP 접속시도  -------------------------------------------
     public bool ConnectAndSend()
     {
@@ -553,8 +552,8 @@ public class unitPJLink : MonoBehaviour
 
 
                                 // strMsg keeps the terminating carriage return. It is overwritten
-                                // for every line, so each line is also queued in queueMsg for the
-                                // main thread.
+                                // for every line, so each line is queued with its tag for the main
+                                // thread.
                                 strMsg = rcvStr.Substring(0, rcvStr.IndexOf("\x0D") + 1);
 
                                 //If the authentication processing
@@ -594,8 +593,7 @@ public class unitPJLink : MonoBehaviour
                                 string sCmd = "command" ;
                                 // The tag and the reply text are queued here and processed on the
                                 // main thread in ProcessCommandQueue.
-                                queue.Enqueue(sCmd);
-                                queueMsg.Enqueue(strMsg);
+                                queue.Enqueue((sCmd, strMsg));
                                 // Every received line restarts the 5-second timer that
                                 // ProcessCommandQueue checks.
                                 fCommandtime = 0;
