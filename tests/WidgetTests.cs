@@ -226,7 +226,7 @@ public class WidgetTests
     public void ScrollerDemos_LoadScenesAndCellViewShowsItsData()
     {
         FrameDriver.Reset();
-        var menu = New<EnhancedScollerDemos.MainMenu.MainMenu>();
+        var menu = New<EnhancedScrollerDemos.MainMenu.MainMenu>();
         var button = New<Button>();
         button.onClick.AddListener(() => menu.SceneButton_OnClick("RefreshDemo"));
         button.onClick.Invoke();

@@ -1,4 +1,4 @@
-// The 001_part formatters: writes two Matrix4x4, a Matrix4x4[] and a Material[] as JSON and reads them back.
+// The Matrix4x4 and Material formatters: writes two Matrix4x4, a Matrix4x4[] and a Material[] as JSON and reads them back.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stands in for the serializer framework that the 001_part formatters plug into (global namespace):
+// Stands in for the serializer framework that the Matrix4x4 and Material formatters (src) plug into (global namespace):
 // Formatter, ArrayFormatter, FormatterPropertiesAttribute, JsonWriter, JsonReader and
 // the built-in Vector4Formatter and MaterialFormatter. Real JSON text through System.Text.Json.
 using System;

@@ -1,5 +1,5 @@
 /// <summary>
-/// One-time start-up: creates the 001_part formatters after the element formatters they capture
+/// One-time start-up: creates the Matrix4x4 and Material formatters after the element formatters they capture
 /// (Vector4Formatter and MaterialFormatter are built in and made on first use).
 /// </summary>
 public static class Bootstrap

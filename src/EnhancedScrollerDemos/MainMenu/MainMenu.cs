@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-namespace EnhancedScollerDemos.MainMenu
+namespace EnhancedScrollerDemos.MainMenu
 {
     /// <summary>
     /// This class manages the main menu scene for the Enhanced Scroller demos
