@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using PJLinkTEST4common;
 using Xunit;
 
-public class Part003Tests
+public class PJLinkHelperTests
 {
     [Fact]
     public void AuthorityDigestIsMd5HexOfRandomAndPassword()
