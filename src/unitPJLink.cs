@@ -154,13 +154,13 @@ public class unitPJLink : MonoBehaviour
         //하드웨어에서 수신된 처리
         if (queue.Count > 0)
         {
-            string sCmd, sMsg;
-            lock (this) (sCmd, sMsg) = queue.Dequeue();
-            Debug.Log("[index:" + this.index.ToString() + "]===> cmd :" + sCmd + " strMsg:" + sMsg);
+            string tag, reply;
+            lock (this) (tag, reply) = queue.Dequeue();
+            Debug.Log("[index:" + this.index.ToString() + "]===> cmd :" + tag + " strMsg:" + reply);
 
-            if (sCmd == "command")
+            if (tag == "command")
             {
-                CommandAnalyze(sMsg);
+                CommandAnalyze(reply);
             }
 
         }
@@ -197,13 +197,13 @@ public class unitPJLink : MonoBehaviour
             if (SocketTcp == null || SocketTcp.Connected == false)
             {
                 // Create end point object
-                IPEndPoint EndPoint = new IPEndPoint(IPAddress.Parse(ProjectorIPAddress), PortNo);
+                IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(ProjectorIPAddress), PortNo);
 
                 // Create TCP socket object
-                SocketTcp = new Socket(EndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                SocketTcp = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
                 // TCP connection request
-                var result = SocketTcp.BeginConnect(EndPoint, null, null);
+                var result = SocketTcp.BeginConnect(endPoint, null, null);
                 // The connect attempt blocks the calling thread for at most 500 ms. A projector
                 // that does not answer in that time counts as not found, and the method returns
                 // false.
@@ -414,14 +414,13 @@ public class unitPJLink : MonoBehaviour
                 }
                 else if (PasswordTransmit == 2)//1/2 Random
                 {
-                    byte bran = Random(1);
-                    if (bran == 1)
+                    if (Random(1) == 1)
                         str = strHash + str;
                 }
             }
 
             //Data TCP send
-            SocketTcp.Send(System.Text.Encoding.UTF8.GetBytes(str));
+            SocketTcp.Send(Encoding.UTF8.GetBytes(str));
              
               Debug.Log("SEND:" + MaskHash(str) + "\n");
         }
@@ -454,35 +453,35 @@ public class unitPJLink : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// This returns the first random byte that falls in 0..a. With a = 1 it yields 0 or 1 with
+    /// This returns the first random byte that falls in 0..max. With max = 1 it yields 0 or 1 with
     /// equal chance. Batches of 100 bytes are drawn until one qualifies, so the loop almost always
     /// ends on the first batch.
     /// </summary>
-    private byte Random(byte a)
+    private byte Random(byte max)
     {
-        byte[] bRandom = new byte[100];
-        bool flg = true;
-        byte bres = 0;
-        System.Security.Cryptography.RNGCryptoServiceProvider Gen = new System.Security.Cryptography.RNGCryptoServiceProvider();
+        byte[] buffer = new byte[100];
+        bool searching = true;
+        byte value = 0;
+        System.Security.Cryptography.RNGCryptoServiceProvider generator = new System.Security.Cryptography.RNGCryptoServiceProvider();
 
-        while (flg)
+        while (searching)
         {
-            Gen.GetBytes(bRandom);
+            generator.GetBytes(buffer);
 
             // A byte counter is enough here because the buffer length is 100.
-            for (byte i = 0; i < bRandom.Length; i++)
+            for (byte i = 0; i < buffer.Length; i++)
             {
-                bres = bRandom[i];
-                if (bres >= 0 && bres <= a)
+                value = buffer[i];
+                if (value <= max)
                 {
-                    flg = false;
+                    searching = false;
                     break;
                 }
             }
         }
-        Gen.Dispose();
+        generator.Dispose();
 
-        return bres;
+        return value;
     }
 
     #region -------------------------------------------  TCP receive function  -------------------------------------------
@@ -493,7 +492,7 @@ public class unitPJLink : MonoBehaviour
     {
         // A single read takes at most 1024 bytes. Reply lines are split on carriage returns within
         // each read.
-        byte[] Buff = new byte[1024];
+        byte[] buffer = new byte[1024];
         string rcvRest = "";
 
         try
@@ -516,13 +515,13 @@ public class unitPJLink : MonoBehaviour
                     }
 
                     //Data receipt
-                    int ReceiveRes = SocketTcp.Receive(Buff, SocketTcp.Available, SocketFlags.None);
+                    int receivedCount = SocketTcp.Receive(buffer, SocketTcp.Available, SocketFlags.None);
                     
-                    if (ReceiveRes > 0)
+                    if (receivedCount > 0)
                     {
                         lock (this)
                         {
-                            string rcvStr = rcvRest + Encoding.UTF8.GetString(Buff, 0, ReceiveRes);
+                            string rcvStr = rcvRest + Encoding.UTF8.GetString(buffer, 0, receivedCount);
 
                             // Response timing is only collected when TestWaitFlag is set. It uses
                             // the millisecond component of the elapsed span, not the total
@@ -590,10 +589,9 @@ public class unitPJLink : MonoBehaviour
 
                                 Debug.Log("[TCPReceiveThread] ===>[index:" + index.ToString() + "] RECV:" + strMsg + "\n");
 
-                                string sCmd = "command" ;
                                 // The tag and the reply text are queued here and processed on the
                                 // main thread in ProcessCommandQueue.
-                                queue.Enqueue((sCmd, strMsg));
+                                queue.Enqueue(("command", strMsg));
                                 // Every received line restarts the 5-second timer that
                                 // ProcessCommandQueue checks.
                                 fCommandtime = 0;
@@ -702,20 +700,18 @@ public class unitPJLink : MonoBehaviour
     /// This expects one reply line ending in a carriage return, such as "%1POWR=OK\r". Class "1"
     /// and class "2" replies are handled, and any other class is ignored after the ERRA check.
     /// </summary>
-    private void CommandAnalyze(string a)
+    private void CommandAnalyze(string reply)
     {
 
 
 
-        this.resultMsg = a;
-        Debug.Log("[index :" + this.index.ToString() + "]==>command analyze :" + a);
+        this.resultMsg = reply;
+        Debug.Log("[index :" + this.index.ToString() + "]==>command analyze :" + reply);
         string sRes = "";
 
-        int NoInst = 0;
-        int NoInfo = 0;
         // The line is rejected only when all three hold: the carriage return is not the last
         // character, it does not start with PJLINK, and it does not start with "%".
-        if (a.IndexOf("\x0D") != a.Length - 1 && a.Substring(0, 6).ToUpper() != "PJLINK" && a.Substring(0, 1) != "%")
+        if (reply.IndexOf("\x0D") != reply.Length - 1 && reply.Substring(0, 6).ToUpper() != "PJLINK" && reply.Substring(0, 1) != "%")
         {
             //Not in the format PJLink
             Debug.Log("Not PJLink Command!!!\r\n");
@@ -735,16 +731,16 @@ public class unitPJLink : MonoBehaviour
         {
             //%1PJLINK 0\r
             //%1PJLINK 1 XXX(authentication information)
-            if (a.Substring(7, 1) == "1")
+            if (reply.Substring(7, 1) == "1")
             {
                 //認証に必要な文字列を生成する
-                strHash = cls_Auth.StrHash(a.Substring(9, a.Length - 10) + Password);
+                strHash = cls_Auth.StrHash(reply.Substring(9, reply.Length - 10) + Password);
                 //検証に必要なテストを自動で送る
                 TCPSend();
                 bConnectAuthentication = false;
                 return;
             }
-            else if (a.Substring(7, 1) == "0")
+            else if (reply.Substring(7, 1) == "0")
             {
                 //Because it is a no authentication
                 strHash = "";
@@ -762,7 +758,7 @@ public class unitPJLink : MonoBehaviour
         else
         {
             //ID or Password in the case of a response will be "ERRA".
-            if (a.Substring(7, a.Length - 8) == "ERRA")
+            if (reply.Substring(7, reply.Length - 8) == "ERRA")
             {
                 Debug.Log("Password is wrong!\r\n");
                 return;
@@ -773,14 +769,14 @@ public class unitPJLink : MonoBehaviour
 
 
         // PROJECTORをチェックするCHECK処理
-        if (a.Substring(1, 1) == "1")
+        if (reply.Substring(1, 1) == "1")
         {
 
             //Get the command type
-            string strCom = a.Substring(2, 4).ToUpper();
+            string command = reply.Substring(2, 4).ToUpper();
             //Get the answer
-            int stPoint = a.IndexOf("=");
-            int edPoint = a.IndexOf("\x0D");
+            int stPoint = reply.IndexOf("=");
+            int edPoint = reply.IndexOf("\x0D");
 
             // A reply without "=" cannot carry an answer, so it is logged and left unprocessed.
             if (stPoint < 0)
@@ -791,33 +787,33 @@ public class unitPJLink : MonoBehaviour
 
             // This is the text between "=" and the carriage return. For "%1LAMP=1200 1\r" it is
             // "1200 1".
-            string Res4Power = a.Substring(stPoint + 1, edPoint - (stPoint + 1));
+            string answer = reply.Substring(stPoint + 1, edPoint - (stPoint + 1));
 
             // Error codes and "OK" fill sRes here. Each command branch below parses the answer
             // only while sRes is still empty.
-            if (Res4Power == "ERR1")
+            if (answer == "ERR1")
             {
                 sRes = "Unfdefined Command Error!!!";
             }
-            else if (Res4Power == "ERR2")
+            else if (answer == "ERR2")
             {
                 sRes = "Out of Parameter!";
             }
-            else if (Res4Power == "ERR3")
+            else if (answer == "ERR3")
             {
                 sRes = "Unavailable Time!";
             }
-            else if (Res4Power == "ERR4")
+            else if (answer == "ERR4")
             {
                 sRes = "Projector Failure!";
             }
-            else if (Res4Power == "OK")
+            else if (answer == "OK")
             {
                 sRes = "Projector set OK!";
             }
 
 
-            switch (strCom)
+            switch (command)
             {
                 case "POWR":
                     #region---------------------power
@@ -825,24 +821,24 @@ public class unitPJLink : MonoBehaviour
                     {
                         // Only the first digit is parsed: 0 means off, 1 on, 2 cooling and 3 warm
                         // up. A non-digit first character makes byte.Parse throw.
-                        switch (byte.Parse(Res4Power.Substring(0, 1)))
+                        switch (byte.Parse(answer.Substring(0, 1)))
                         {
-                            case 0:
+                            case Cls_Constant.C_Powr_off:
                                 {
                                     sRes = "Power OFF";
                                     break;
                                 }
-                            case 1:
+                            case Cls_Constant.C_Powr_on:
                                 {
                                     sRes = "Power ON";
                                     break;
                                 }
-                            case 2:
+                            case Cls_Constant.C_Powr_cool:
                                 {
                                     sRes = "Power Cooling";
                                     break;
                                 }
-                            case 3:
+                            case Cls_Constant.C_Powr_warm:
                                 {
                                     sRes = "Power Warm up";
                                     break;
@@ -911,23 +907,23 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         //Convert mutual number and number of GUI
-                        PJLinkTEST4common.Cls_InputNumber.convInputNum2GuiNum(Res4Power, out NoInst, out NoInfo);
+                        Cls_InputNumber.convInputNum2GuiNum(answer, out int inputType, out _);
                         //Determining the answer
-                        switch (NoInst)
+                        switch (inputType)
                         {
-                            case 1:
+                            case Cls_Constant.C_Inpt_rgb:
                                 sRes = "Input RGB <NUM>";
                                 break;
-                            case 2:
+                            case Cls_Constant.C_Inpt_video:
                                 sRes = "Input VIDEO <NUM>";
                                 break;
-                            case 3:
+                            case Cls_Constant.C_Inpt_digital:
                                 sRes = "Input DIGITAL <NUM>";
                                 break;
-                            case 4:
+                            case Cls_Constant.C_Inpt_strage:
                                 sRes = "Input STRAGE <NUM>";
                                 break;
-                            case 5:
+                            case Cls_Constant.C_Inpt_network:
                                 sRes = "Input NETWORK <NUM>";
                                 break;
                             default:
@@ -937,7 +933,7 @@ public class unitPJLink : MonoBehaviour
                         }
 
                         if (sRes != "Unfdefined Command Error!!!")
-                            sRes = sRes.Replace("<NUM>", Res4Power.Substring(1, 1));
+                            sRes = sRes.Replace("<NUM>", answer.Substring(1, 1));
                     }
 
                     Debug.Log("[INPT] index : " + this.index.ToString() + " str1 :" + sRes);
@@ -949,29 +945,29 @@ public class unitPJLink : MonoBehaviour
                     {
                         // The first digit selects video, audio or both, and the second digit gives
                         // on or off. For example, "31" gives "AvMute Video & Audio mute ON".
-                        Int32 NoData1 = int.Parse(Res4Power.Substring(0, 1));
-                        Int32 NoData2 = int.Parse(Res4Power.Substring(1, 1));
-                        if (NoData1 == 1 && NoData2 == 1)
+                        int muteTarget = int.Parse(answer.Substring(0, 1));
+                        int muteState = int.Parse(answer.Substring(1, 1));
+                        if (muteTarget == Cls_Constant.C_Avmt_video && muteState == Cls_Constant.C_Avmt_on)
                         {
                             sRes = "AvMute Video mute ON";
                         }
-                        else if (NoData1 == 1 && NoData2 == 0)
+                        else if (muteTarget == Cls_Constant.C_Avmt_video && muteState == Cls_Constant.C_Avmt_off)
                         {
                             sRes = "AvMute Video mute OFF";
                         }
-                        else if (NoData1 == 2 && NoData2 == 1)
+                        else if (muteTarget == Cls_Constant.C_Avmt_sound && muteState == Cls_Constant.C_Avmt_on)
                         {
                             sRes = "AvMute Audio mute ON";
                         }
-                        else if (NoData1 == 2 && NoData2 == 0)
+                        else if (muteTarget == Cls_Constant.C_Avmt_sound && muteState == Cls_Constant.C_Avmt_off)
                         {
                             sRes = "AvMute Audio mute OFF";
                         }
-                        else if (NoData1 == 3 && NoData2 == 1)
+                        else if (muteTarget == Cls_Constant.C_Avmt_both && muteState == Cls_Constant.C_Avmt_on)
                         {
                             sRes = "AvMute Video & Audio mute ON";
                         }
-                        else if (NoData1 == 3 && NoData2 == 0)
+                        else if (muteTarget == Cls_Constant.C_Avmt_both && muteState == Cls_Constant.C_Avmt_off)
                         {
                             sRes = "AvMute Video & Audio mute OFF";
                         }
@@ -988,37 +984,37 @@ public class unitPJLink : MonoBehaviour
                     #region
                     if (sRes == "")
                     {
-                        byte[] tmp_B = new byte[3];
-                        Int32 NoData1 = int.Parse(Res4Power.Substring(0, 1));
-                        Int32 NoData2 = int.Parse(Res4Power.Substring(1, 1));
+                        // One count per status value, indexed by the value.
+                        byte[] statusCount = new byte[3];
 
                         //Determining the answer
                         for (byte i = 0; i < 6; i++)
                         {
-                            if (int.Parse(Res4Power.Substring(i, 1)) == 0)
+                            int status = int.Parse(answer.Substring(i, 1));
+                            if (status == Cls_Constant.C_Erst_noerr)
                             {
                                 sRes = "No Error";
-                                tmp_B[0]++;
+                                statusCount[Cls_Constant.C_Erst_noerr]++;
                             }
 
-                            else if (int.Parse(Res4Power.Substring(i, 1)) == 1)
+                            else if (status == Cls_Constant.C_Erst_warning)
                             {
                                 sRes = "Warning";
-                                tmp_B[1]++;
+                                statusCount[Cls_Constant.C_Erst_warning]++;
                             }
-                            else if (int.Parse(Res4Power.Substring(i, 1)) == 2)
+                            else if (status == Cls_Constant.C_Erst_err)
                             {
                                 sRes = "Error";
-                                tmp_B[2]++;
+                                statusCount[Cls_Constant.C_Erst_err]++;
                             }
                         }
                         sRes = "";
 
-                        if (tmp_B[2] != 0)
-                            sRes = sRes + "Error:" + tmp_B[2].ToString() + "    ";
+                        if (statusCount[Cls_Constant.C_Erst_err] != 0)
+                            sRes = sRes + "Error:" + statusCount[Cls_Constant.C_Erst_err].ToString() + "    ";
 
-                        if (tmp_B[1] != 0)
-                            sRes = sRes + "Warning:" + tmp_B[1].ToString() + "    ";
+                        if (statusCount[Cls_Constant.C_Erst_warning] != 0)
+                            sRes = sRes + "Warning:" + statusCount[Cls_Constant.C_Erst_warning].ToString() + "    ";
 
                         if (sRes == "")
                             sRes += "No Error";
@@ -1031,20 +1027,20 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         //Convert a string to an Array
-                        string[] arryMsg = Res4Power.Split(' ');
+                        string[] fields = answer.Split(' ');
 
-                        for (byte i = 0; i < arryMsg.Length; i++)
+                        for (byte i = 0; i < fields.Length; i++)
                         {
                             if (i % 2 == 1)//Was one-dimensional light state
                             {
-                                if (arryMsg[i] == "0")
+                                if (fields[i] == "0")
                                     sRes += " OFF\r\n";
-                                else if (arryMsg[i] == "1")
+                                else if (fields[i] == "1")
                                     sRes += " ON\r\n";
                             }
                             else
                             {
-                                sRes += "No." + ((i / 2) + 1).ToString() + "\t" + arryMsg[i] + "\t";
+                                sRes += "No." + ((i / 2) + 1).ToString() + "\t" + fields[i] + "\t";
                             }
 
                         }
@@ -1062,12 +1058,12 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         //Convert a string to an Array
-                        string[] arryMsg = Res4Power.Split(' ');
+                        string[] fields = answer.Split(' ');
 
 
-                        for (int i = 0; i < arryMsg.Length; i++)
+                        for (int i = 0; i < fields.Length; i++)
                         {
-                            sRes += "No." + (i + 1).ToString() + "\t" + arryMsg[i] + "\r\n";
+                            sRes += "No." + (i + 1).ToString() + "\t" + fields[i] + "\r\n";
                         }
                     }
 
@@ -1077,7 +1073,7 @@ public class unitPJLink : MonoBehaviour
                     #region
                     // The name bytes are logged in hex. A name over 64 bytes is only logged, and
                     // the name is still used as the result.
-                    byte[] name = System.Text.Encoding.UTF8.GetBytes(Res4Power);
+                    byte[] name = Encoding.UTF8.GetBytes(answer);
                     if (name.Length > 64)
                     {
                         Debug.Log("parameter is over 64 bytes.\r\n");
@@ -1092,7 +1088,7 @@ public class unitPJLink : MonoBehaviour
 
                     if (sRes == "")
                     {
-                        sRes = Res4Power;
+                        sRes = answer;
                     }
                     #endregion
                     break;
@@ -1101,12 +1097,12 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         // Oversize answers are only logged, and the text is used unchanged.
-                        if (System.Text.Encoding.UTF8.GetBytes(Res4Power).Length > 32)
+                        if (Encoding.UTF8.GetBytes(answer).Length > 32)
                         {
                             Debug.Log("parameter is over 32 bytes.\r\n");
                         }
 
-                        sRes = Res4Power;
+                        sRes = answer;
                     }
                     #endregion
                     break;
@@ -1114,12 +1110,12 @@ public class unitPJLink : MonoBehaviour
                     #region
                     if (sRes == "")
                     {
-                        if (System.Text.Encoding.UTF8.GetBytes(Res4Power).Length > 32)
+                        if (Encoding.UTF8.GetBytes(answer).Length > 32)
                         {
                             Debug.Log("parameter is over 32 bytes.\r\n");
                         }
 
-                        sRes = Res4Power;
+                        sRes = answer;
                     }
                     #endregion
                     break;
@@ -1127,19 +1123,19 @@ public class unitPJLink : MonoBehaviour
                     #region
                     if (sRes == "")
                     {
-                        if (System.Text.Encoding.UTF8.GetBytes(Res4Power).Length > 32)
+                        if (Encoding.UTF8.GetBytes(answer).Length > 32)
                         {
                             Debug.Log("parameter is over 32 bytes.\r\n");
                         }
 
-                        sRes = Res4Power;
+                        sRes = answer;
                     }
                     #endregion
                     break;
                 case "CLSS":
                     #region
                     if (sRes == "")
-                        sRes = Res4Power;
+                        sRes = answer;
 
                     #endregion
                     break;
@@ -1152,12 +1148,12 @@ public class unitPJLink : MonoBehaviour
             return;
         }
         #region
-        else if (a.Substring(1, 1) == "2")
+        else if (reply.Substring(1, 1) == "2")
         {
-            string strCom2 = a.Substring(2, 4).ToUpper();
+            string command = reply.Substring(2, 4).ToUpper();
             //Get the answer
-            int stPoint = a.IndexOf("=");
-            int edPoint = a.IndexOf("\x0D");
+            int stPoint = reply.IndexOf("=");
+            int edPoint = reply.IndexOf("\x0D");
 
             if (stPoint < 0)
             {
@@ -1165,29 +1161,29 @@ public class unitPJLink : MonoBehaviour
                 return;
             }
 
-            string Res4SetPower = a.Substring(stPoint + 1, edPoint - (stPoint + 1));
+            string answer = reply.Substring(stPoint + 1, edPoint - (stPoint + 1));
 
-            if (Res4SetPower == "ERR1")
+            if (answer == "ERR1")
             {
                 sRes = "Unfdefined Command Error!!!";
             }
-            else if (Res4SetPower == "ERR2")
+            else if (answer == "ERR2")
             {
                 sRes = "Out of Parameter!";
             }
-            else if (Res4SetPower == "ERR3")
+            else if (answer == "ERR3")
             {
                 sRes = "Unavailable Time!";
             }
-            else if (Res4SetPower == "ERR4")
+            else if (answer == "ERR4")
             {
                 sRes = "Projector Failure!";
             }
-            else if (Res4SetPower == "OK")
+            else if (answer == "OK")
             {
                 sRes = "Projector set OK!";
             }
-            switch (strCom2)
+            switch (command)
             {
                 case "INPT"://Input switching
                     #region
@@ -1195,23 +1191,23 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         //Convert mutual number and number of GUI
-                        PJLinkTEST4common.Cls_InputNumber.convInputNum2GuiNum(Res4SetPower, out NoInst, out NoInfo);
+                        Cls_InputNumber.convInputNum2GuiNum(answer, out int inputType, out _);
                         //Determining the answer
-                        switch (NoInst)
+                        switch (inputType)
                         {
-                            case 1:
+                            case Cls_Constant.C_Inpt_rgb:
                                 sRes = "Input RGB <NUM>";
                                 break;
-                            case 2:
+                            case Cls_Constant.C_Inpt_video:
                                 sRes = "Input VIDEO <NUM>";
                                 break;
-                            case 3:
+                            case Cls_Constant.C_Inpt_digital:
                                 sRes = "Input DIGITAL <NUM>";
                                 break;
-                            case 4:
+                            case Cls_Constant.C_Inpt_strage:
                                 sRes = "Input STRAGE <NUM>";
                                 break;
-                            case 5:
+                            case Cls_Constant.C_Inpt_network:
                                 sRes = "Input NETWORK <NUM>";
                                 break;
                             default:
@@ -1221,7 +1217,7 @@ public class unitPJLink : MonoBehaviour
                         }
 
                         if (sRes != "Unfdefined Command Error!!!")
-                            sRes = sRes.Replace("<NUM>", Res4SetPower.Substring(1, 1));
+                            sRes = sRes.Replace("<NUM>", answer.Substring(1, 1));
                     }
                     #endregion
                     break;
@@ -1230,12 +1226,12 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         //Convert a string to an Array
-                        string[] arryMsg = Res4SetPower.Split(' ');
+                        string[] fields = answer.Split(' ');
 
 
-                        for (int i = 0; i < arryMsg.Length; i++)
+                        for (int i = 0; i < fields.Length; i++)
                         {
-                            sRes += "No." + (i + 1).ToString() + "\t" + arryMsg[i] + "\r\n";
+                            sRes += "No." + (i + 1).ToString() + "\t" + fields[i] + "\r\n";
                         }
                     }
 
@@ -1247,12 +1243,12 @@ public class unitPJLink : MonoBehaviour
                     {
                         // The size check counts ASCII bytes. Oversize answers are only logged and
                         // are still returned.
-                        if (System.Text.Encoding.ASCII.GetBytes(Res4SetPower).Length > 64)
+                        if (Encoding.ASCII.GetBytes(answer).Length > 64)
                         {
                             Debug.Log("parameter is over 64 bytes.\r\n");
                         }
 
-                        sRes = Res4SetPower;
+                        sRes = answer;
                     }
 
                     #endregion
@@ -1261,18 +1257,18 @@ public class unitPJLink : MonoBehaviour
                     #region
                     if (sRes == "")
                     {
-                        if (System.Text.Encoding.ASCII.GetBytes(Res4SetPower).Length > 64)
+                        if (Encoding.ASCII.GetBytes(answer).Length > 64)
                         {
                             Debug.Log("parameter is over 64 bytes.\r\n");
                         }
 
-                        sRes = Res4SetPower;
+                        sRes = answer;
                     }
                     #endregion
                     break;
                 case "INNM":
                     #region
-                    byte[] name = System.Text.Encoding.UTF8.GetBytes(Res4SetPower);
+                    byte[] name = Encoding.UTF8.GetBytes(answer);
 
                     string hex = "";
                     
@@ -1283,42 +1279,42 @@ public class unitPJLink : MonoBehaviour
                     Debug.Log(hex.TrimEnd() + "\r\n"); 
                     if (sRes == "")
                     {
-                        sRes = Res4SetPower;
+                        sRes = answer;
                     }
                     #endregion
                     break;
                 case "IRES":
                     #region
                     if (sRes == "")
-                        sRes = Res4SetPower;
+                        sRes = answer;
                    
                     #endregion
                     break;
                 case "RRES":
                     #region
                     if (sRes == "")
-                        sRes = Res4SetPower;
+                        sRes = answer;
 
                     #endregion
                     break;
                 case "FILT":
                     #region
                     if (sRes == "")
-                        sRes = Res4SetPower;
+                        sRes = answer;
 
                     #endregion
                     break;
                 case "RLMP":
                     #region
                     if (sRes == "")
-                        sRes = Res4SetPower;
+                        sRes = answer;
 
                     #endregion
                     break;
                 case "RFIL":
                     #region
                     if (sRes == "")
-                        sRes = Res4SetPower;
+                        sRes = answer;
 
                     #endregion
                     break;
@@ -1327,14 +1323,14 @@ public class unitPJLink : MonoBehaviour
                     if (sRes == "")
                     {
                         // Only the first digit counts: 0 means freeze off and 1 means freeze on.
-                        switch (byte.Parse(Res4SetPower.Substring(0, 1)))
+                        switch (byte.Parse(answer.Substring(0, 1)))
                         {
-                            case 0:
+                            case Cls_Constant.C_Freeze_off:
                                 {
                                     sRes = "Freeze OFF";
                                 }
                                 break;
-                            case 1:
+                            case Cls_Constant.C_Freeze_on:
                                 {
                                     sRes = "Freeze ON";
                                 }
