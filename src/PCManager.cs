@@ -113,9 +113,9 @@ public class PCManager : MonoBehaviour
 
         //헤더 추가
         DeviceTable.AddHeaderValue("번호", "no", -1, -1);
-        DeviceTable.AddHeaderValue("등록명", "name", 120, -1, OnInputFieldChange);
-        DeviceTable.AddHeaderValue("Mac 어드레스", "mac address", 120, -1, OnInputFieldChange3);
-        DeviceTable.AddHeaderValue("IP 주소", "ip address", 110, -1, OnInputFieldChange2);
+        DeviceTable.AddHeaderValue("등록명", "name", 120, -1, OnNameChange);
+        DeviceTable.AddHeaderValue("Mac 어드레스", "mac address", 120, -1, OnMacChange);
+        DeviceTable.AddHeaderValue("IP 주소", "ip address", 110, -1, OnAddressChange);
         
         //idx 4
         DeviceTable.AddHeaderIcon("전원 ON", "power on", 32,32);
@@ -170,7 +170,7 @@ public class PCManager : MonoBehaviour
     
     #region func
     
-    private void OnInputFieldChange(Datum item, Column column, string oldValue, string newValue)
+    private void OnNameChange(Datum item, Column column, string oldValue, string newValue)
     {
         print("Change from " + oldValue + " to " + newValue);
         item.elements[1].value = newValue;
@@ -179,7 +179,7 @@ public class PCManager : MonoBehaviour
 
         UIGroupControl.Instance.OnDirtySave();
     }
-    private void OnInputFieldChange2(Datum item, Column column, string oldValue, string newValue)
+    private void OnAddressChange(Datum item, Column column, string oldValue, string newValue)
     {
         print("Change from " + oldValue + " to " + newValue);
         item.elements[3].value = newValue;
@@ -189,7 +189,7 @@ public class PCManager : MonoBehaviour
         UIGroupControl.Instance.OnDirtySave();
     }
 
-    private void OnInputFieldChange3(Datum item, Column column, string oldValue, string newValue)
+    private void OnMacChange(Datum item, Column column, string oldValue, string newValue)
     {
         print("Change from " + oldValue + " to " + newValue);
         item.elements[2].value = newValue;

@@ -71,16 +71,16 @@ public class ProjectorManager : MonoBehaviour
 
         ProjectorTable.SetColumns();
         ProjectorTable.AddHeaderValue("번호", "no", -1, -1);
-        ProjectorTable.AddHeaderValue("등록명", "name", 150, -1, (Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange(datum, column, oldValue, newValue));
-        ProjectorTable.AddHeaderValue("ip주소", "ip address", 100, -1, (Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange2(datum, column, oldValue, newValue));
-        ProjectorTable.AddHeaderValue("접속암호", "password", 70, -1, (Datum datum, Column column, string oldValue, string newValue) => OnInputFieldChange3(datum, column, oldValue, newValue));
+        ProjectorTable.AddHeaderValue("등록명", "name", 150, -1, OnNameChange);
+        ProjectorTable.AddHeaderValue("ip주소", "ip address", 100, -1, OnAddressChange);
+        ProjectorTable.AddHeaderValue("접속암호", "password", 70, -1, OnPasswordChange);
         ProjectorTable.AddHeaderIcon("전원 ON", "power on", 32, 32);
         ProjectorTable.AddHeaderIcon("전원 OFF", "power off", 32, 32);
         ProjectorTable.AddHeaderIcon("전원 확인", "power check", 32, 32);
         ProjectorTable.AddHeaderIcon("램프 시간", "lamp time", 32, 32);
         ProjectorTable.AddHeaderValue("통신 상태", "comm status", 150, -1);
 
-        ProjectorTable.SetTable(_clickRow: (datum, column) => OnTableSelected(datum, column), _HeaderIconDict: iconSprites, _canChangeToggle: false);
+        ProjectorTable.SetTable(_clickRow: OnTableSelected, _HeaderIconDict: iconSprites, _canChangeToggle: false);
     }
     public void ReloadTable()
     {
@@ -121,7 +121,7 @@ public class ProjectorManager : MonoBehaviour
 
     
 
-    private void OnInputFieldChange(Datum datum, Column column, string oldValue, string newValue)
+    private void OnNameChange(Datum datum, Column column, string oldValue, string newValue)
     {
         print("Change from " + oldValue + " to " + newValue);
         datum.elements[1].value = newValue;
@@ -131,7 +131,7 @@ public class ProjectorManager : MonoBehaviour
         UIGroupControl.Instance.OnDirtySave();
     }
 
-    private void OnInputFieldChange2(Datum datum, Column column, string oldValue, string newValue)
+    private void OnAddressChange(Datum datum, Column column, string oldValue, string newValue)
     {
         print("Change from " + oldValue + " to " + newValue);
         datum.elements[2].value = newValue;
@@ -141,7 +141,7 @@ public class ProjectorManager : MonoBehaviour
         UIGroupControl.Instance.OnDirtySave();
     }
 
-    private void OnInputFieldChange3(Datum datum, Column column, string oldValue, string newValue)
+    private void OnPasswordChange(Datum datum, Column column, string oldValue, string newValue)
     {
         print("Password changed");
         datum.elements[3].value = newValue;
