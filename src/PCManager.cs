@@ -288,7 +288,7 @@ public class PCManager : MonoBehaviour
     void OnHeaderSelected(Column column)
     {
         print("[OnHeaderSelected] You Clicked Column: " + column.idx + " " + column.headerValue);
-        SelectedColumn = Convert.ToInt32(column.idx);
+        SelectedColumn = column.idx;
     }
 
     #endregion
@@ -524,8 +524,8 @@ public class PCManager : MonoBehaviour
         {
             Debug.Log("[pc empty] pfx :" + pfx +" index:"+ index);
             var item = Datum.Body(Time.realtimeSinceStartup.ToString());
-            item.uid = (DeviceTable.data.Count + 1).ToString() ?? "";
-            item.elements.Add((DeviceTable.data.Count+1).ToString() ?? "");
+            item.uid = (DeviceTable.data.Count + 1).ToString();
+            item.elements.Add((DeviceTable.data.Count+1).ToString());
             item.elements.Add("이름 없음");
             item.elements.Add("");
             item.elements.Add("127.0.0.1");
@@ -538,8 +538,8 @@ public class PCManager : MonoBehaviour
         
         Debug.Log("[pc list] pfx :" + pfx +" index:"+ index);
         var td = Datum.Body(Time.realtimeSinceStartup.ToString());
-        td.uid = index.ToString() ?? "";
-        td.elements.Add((DeviceTable.data.Count+1).ToString() ?? "");
+        td.uid = index.ToString();
+        td.elements.Add((DeviceTable.data.Count+1).ToString());
         td.elements.Add(SavedContent.itemPCDatas[index].datas[1]);
         td.elements.Add(SavedContent.itemPCDatas[index].datas[2]);
         td.elements.Add(SavedContent.itemPCDatas[index].datas[3]);

@@ -463,7 +463,7 @@ public class ProjectorManager : MonoBehaviour
     private void OnHeaderSelected(Column column)
     {
         print("[OnHeaderSelected] You Clicked Column: " + column.idx.ToString() + " " + column.headerValue);
-        SelectedColumn = System.Convert.ToInt32(column.idx);
+        SelectedColumn = column.idx;
     }
     #endregion
     public void PushRowBottom()
