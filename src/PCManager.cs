@@ -220,10 +220,10 @@ public class PCManager : MonoBehaviour
 
     private void OnTableSelected(Datum item, Column column)
     {
-        var name = "N/A";
+        var columnText = "N/A";
         if (column != null)
         {
-            name = column.idx.ToString();
+            columnText = column.idx.ToString();
         }
        
         if (item != null)
@@ -231,11 +231,11 @@ public class PCManager : MonoBehaviour
             SelectedRow = item;
             SelectedUid = item.uid;
             SelectedRowIndex = FindRowByUid(item.uid);
-            SelectedColumn = column != null ? System.Convert.ToInt32(name) : -1;
+            SelectedColumn = column != null ? System.Convert.ToInt32(columnText) : -1;
             SelectedName = GetRowName(SelectedRowIndex);
             SelectedAddress = GetRowAddress(SelectedRowIndex);
             SelectedMac = GetRowMac(SelectedRowIndex);
-            print("==> You Clicked selrow :" + SelectedRowIndex.ToString() + " col: " + name + " addr: "+ SelectedAddress +" selmac:"+ SelectedMac);
+            print("==> You Clicked selrow :" + SelectedRowIndex.ToString() + " col: " + columnText + " addr: "+ SelectedAddress +" selmac:"+ SelectedMac);
 
             if (SelectedColumn == 4)
             {
@@ -314,9 +314,9 @@ public class PCManager : MonoBehaviour
         }
     }
 
-    public void MoveRowUp(int cindex)
+    public void MoveRowUp(int index)
     {
-        int idx = cindex;
+        int idx = index;
         if (idx == 0) return;
         SaveTableToContent();
         for (int i = 0; i < SavedContent.itemPCDatas.Count; ++i)
@@ -341,10 +341,10 @@ public class PCManager : MonoBehaviour
         }
     }
 
-    public void MoveRowDown(int cpos)
+    public void MoveRowDown(int index)
     {
         int total = GetRowCount();
-        int idx = cpos;
+        int idx = index;
         if (idx == (total - 1)) return;
         SaveTableToContent();
         for (int i = 0; i < SavedContent.itemPCDatas.Count; ++i)
@@ -558,14 +558,14 @@ public class PCManager : MonoBehaviour
 
     public bool IsDesktopPlayerOnline(string _name, string _ip)
     {
-        var listpl = DataManager.Instance.listPlayerInfo;
-        if (listpl.Count > 0)
+        var players = DataManager.Instance.listPlayerInfo;
+        if (players.Count > 0)
         {
-            for (int i = 0; i < listpl.Count; ++i)
+            for (int i = 0; i < players.Count; ++i)
             {
-                string playername = listpl[i].playerName;
-                string ip = listpl[i].playerIP;
-                string ismobile = listpl[i].isMobile;
+                string playername = players[i].playerName;
+                string ip = players[i].playerIP;
+                string ismobile = players[i].isMobile;
 
                 if (ismobile == "False" && _name == playername && _ip == ip)
                 {

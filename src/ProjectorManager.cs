@@ -31,9 +31,9 @@ public class ProjectorManager : MonoBehaviour
     [Header(">status msg(0:연결 1:파워 2: 램프 ")]
     public string[] StatusMessages;               
     public Datum SelectedDatum;
-    public void SetGroupData(GroupContentData a)
+    public void SetGroupData(GroupContentData groupData)
     {
-        GroupData = a;
+        GroupData = groupData;
     }
     private void Awake()
     {
@@ -153,12 +153,12 @@ public class ProjectorManager : MonoBehaviour
 
 
 
-    public void MoveSelectedRow(bool type)
+    public void MoveSelectedRow(bool isUp)
     {
         if (SelectedRow != -1)
         {
             //Shift UP
-            if (type)
+            if (isUp)
             {
                 MoveRowUp(SelectedRow);
             }
@@ -269,9 +269,9 @@ public class ProjectorManager : MonoBehaviour
     }
 
     //프로젝터 명령결과 업데이트
-    public void OnCommandResultStatus(int row, ProjectorMessageType type, string m)
+    public void OnCommandResultStatus(int row, ProjectorMessageType type, string message)
     {
-        Debug.Log("[OnCommandResultStatus] row :  " + row.ToString() + " type :" + type.ToString() + " msg:" + m);
+        Debug.Log("[OnCommandResultStatus] row :  " + row.ToString() + " type :" + type.ToString() + " msg:" + message);
         if (UIGroupControl.Instance.SelectedGroupId == "-1" || UIGroupControl.Instance.SelectedGroupId == "")
             return;
 
@@ -298,15 +298,15 @@ public class ProjectorManager : MonoBehaviour
 
                 if (type == ProjectorMessageType.Power)
                 {
-                    StatusMessages[1] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
+                    StatusMessages[1] = string.IsNullOrEmpty(message) ? "" : "[" + message + "]";
                 }
                 else if (type == ProjectorMessageType.PowerCheck)
                 {
-                    StatusMessages[1] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
+                    StatusMessages[1] = string.IsNullOrEmpty(message) ? "" : "[" + message + "]";
                 }
                 else if (type == ProjectorMessageType.Lamp)
                 {
-                    StatusMessages[2] = string.IsNullOrEmpty(m) ? "" : "[" + m + "]";
+                    StatusMessages[2] = string.IsNullOrEmpty(message) ? "" : "[" + message + "]";
                 }
 
                 therow.elements[8].value = getAllResultMsg();
@@ -318,18 +318,18 @@ public class ProjectorManager : MonoBehaviour
     {
         return StatusMessages[0] + " " + StatusMessages[1] + " " + StatusMessages[2];
     }
-    public void SetCommandResult(string ip, ProjectorMessageType commandType, string m)
+    public void SetCommandResult(string ip, ProjectorMessageType commandType, string message)
     {
         if (string.IsNullOrEmpty(ip))
             return;
 
         if (commandType == ProjectorMessageType.Lamp)
         {
-            lampTimeStatus[ip] = m;
+            lampTimeStatus[ip] = message;
         }
         else
         {
-            powerCheckStatus[ip] = m;
+            powerCheckStatus[ip] = message;
         }
 
         UpdateRowStatusByIp(ip);
@@ -366,17 +366,17 @@ public class ProjectorManager : MonoBehaviour
         // 전원(on/off) (DataManager에 있음)
         string powerState = IsOnByIp(ip) ? "[전원 켜짐]" : "[전원 꺼짐]";
         // 전원 확인
-        string chk = "";
-        if (powerCheckStatus.TryGetValue(ip, out string c) && !string.IsNullOrEmpty(c))
-            chk = " [" + c + "]";
+        string powerCheck = "";
+        if (powerCheckStatus.TryGetValue(ip, out string checkResult) && !string.IsNullOrEmpty(checkResult))
+            powerCheck = " [" + checkResult + "]";
 
         // 램프 시간
         string lamp = "";
-        if (lampTimeStatus.TryGetValue(ip, out string l) && !string.IsNullOrEmpty(l))
-            lamp = " [" + l + "]";
+        if (lampTimeStatus.TryGetValue(ip, out string lampTime) && !string.IsNullOrEmpty(lampTime))
+            lamp = " [" + lampTime + "]";
 
     
-        return powerState + chk + lamp;
+        return powerState + powerCheck + lamp;
     }
 
 
@@ -541,24 +541,24 @@ public class ProjectorManager : MonoBehaviour
         {
             for (int i = 0; i < ProjectorTable.data.Count; i++)
             {
-                var data = ProjectorTable.data[i];
+                var datum = ProjectorTable.data[i];
 
-                ItemDatum therow = new ItemDatum();
+                ItemDatum item = new ItemDatum();
 
-                therow.datas = new List<string>();
+                item.datas = new List<string>();
 
-                therow.isOn = IsItemPowerOn(data._elements[2].value);
+                item.isOn = IsItemPowerOn(datum._elements[2].value);
 
 
-                for(int j =0; j < data._elements.Count;j++)
+                for(int j =0; j < datum._elements.Count;j++)
                 {
-                    Element celldata = data._elements[j];
+                    Element celldata = datum._elements[j];
 
-                    therow.datas.Add(celldata.value);
+                    item.datas.Add(celldata.value);
                 }
 
 
-                rows.Add(therow);
+                rows.Add(item);
             }
         }
         GroupData.itemProjectorDatas = rows;
@@ -576,11 +576,11 @@ public class ProjectorManager : MonoBehaviour
             this.ProjectorTable.data.Insert(this.ProjectorTable.data.Count, MakeDatum("load", i));
         }
     }
-    public bool IsItemPowerOn(string findip)
+    public bool IsItemPowerOn(string ip)
     {
         for (int i = 0; i < this.GroupData.itemProjectorDatas.Count; i++)
         {
-            if (findip == this.GroupData.itemProjectorDatas[i].datas[2])
+            if (ip == this.GroupData.itemProjectorDatas[i].datas[2])
             {
                 if (this.GroupData.itemProjectorDatas[i].isOn) return true;   // on
                 return false;  // off
@@ -594,34 +594,34 @@ public class ProjectorManager : MonoBehaviour
         if (pfx == "empty")
         {
             Debug.Log("[perojector] pfx :" + pfx + " index:" + index);
-            Datum dm = Datum.Body(Time.realtimeSinceStartup.ToString());
-            dm.uid = (ProjectorTable.data.Count + 1).ToString();
-            dm.elements.Add((ProjectorTable.data.Count + 1).ToString());
-            dm.elements.Add("이름 없음");
-            dm.elements.Add("127.0.0.1");
-            dm.elements.Add("");
-            dm.elements.Add(iconKeys[0]);
-            dm.elements.Add(iconKeys[1]);
-            dm.elements.Add(iconKeys[2]);
-            dm.elements.Add(iconKeys[3]);
-            dm.elements.Add("[전원 꺼짐]");
-            return dm;
+            Datum datum = Datum.Body(Time.realtimeSinceStartup.ToString());
+            datum.uid = (ProjectorTable.data.Count + 1).ToString();
+            datum.elements.Add((ProjectorTable.data.Count + 1).ToString());
+            datum.elements.Add("이름 없음");
+            datum.elements.Add("127.0.0.1");
+            datum.elements.Add("");
+            datum.elements.Add(iconKeys[0]);
+            datum.elements.Add(iconKeys[1]);
+            datum.elements.Add(iconKeys[2]);
+            datum.elements.Add(iconKeys[3]);
+            datum.elements.Add("[전원 꺼짐]");
+            return datum;
         }
         else
         {
             Debug.Log("[projector list] pfx :" + pfx + " index:" + index + " name:" + GroupData.itemProjectorDatas[index].datas[1]);
-            Datum dm = Datum.Body(Time.realtimeSinceStartup.ToString());
-            dm.uid = index.ToString();
-            dm.elements.Add((ProjectorTable.data.Count + 1).ToString());
-            dm.elements.Add(GroupData.itemProjectorDatas[index].datas[1]);
-            dm.elements.Add(GroupData.itemProjectorDatas[index].datas[2]);
-            dm.elements.Add(GroupData.itemProjectorDatas[index].datas[3]);
-            dm.elements.Add(iconKeys[0]);
-            dm.elements.Add(iconKeys[1]);
-            dm.elements.Add(iconKeys[2]);
-            dm.elements.Add(iconKeys[3]);
-            dm.elements.Add("[전원 꺼짐]");
-            return dm;
+            Datum datum = Datum.Body(Time.realtimeSinceStartup.ToString());
+            datum.uid = index.ToString();
+            datum.elements.Add((ProjectorTable.data.Count + 1).ToString());
+            datum.elements.Add(GroupData.itemProjectorDatas[index].datas[1]);
+            datum.elements.Add(GroupData.itemProjectorDatas[index].datas[2]);
+            datum.elements.Add(GroupData.itemProjectorDatas[index].datas[3]);
+            datum.elements.Add(iconKeys[0]);
+            datum.elements.Add(iconKeys[1]);
+            datum.elements.Add(iconKeys[2]);
+            datum.elements.Add(iconKeys[3]);
+            datum.elements.Add("[전원 꺼짐]");
+            return datum;
         }
     }
 
@@ -638,13 +638,13 @@ public class ProjectorManager : MonoBehaviour
         return false;
     }
 
-    public string GetPasswordAt(int sindex)
+    public string GetPasswordAt(int index)
     {
-        if (sindex < ProjectorTable.data.Count)
+        if (index < ProjectorTable.data.Count)
         {
             for (int i = 0; i < ProjectorTable.data.Count; i++)
             {
-                if (sindex == i)
+                if (index == i)
                 {
                     return ProjectorTable.data[i].elements[3].value;
                 }
@@ -655,13 +655,13 @@ public class ProjectorManager : MonoBehaviour
     }
 
 
-    public string GetAddressAt(int sindex)
+    public string GetAddressAt(int index)
     {
-        if (sindex < ProjectorTable.data.Count)
+        if (index < ProjectorTable.data.Count)
         {
             for (int i = 0; i < ProjectorTable.data.Count; i++)
             {
-                if (sindex == i)
+                if (index == i)
                 {
                     return ProjectorTable.data[i].elements[2].value;
                 }
@@ -670,27 +670,27 @@ public class ProjectorManager : MonoBehaviour
 
         return "";
     }
-    public int FindRowIndexByUid(string sid)
+    public int FindRowIndexByUid(string uid)
     {
-        int selidx = -1;
+        int index = -1;
         for (int i = 0; i < ProjectorTable.data.Count; i++)
         {
-            if(ProjectorTable.data[i].uid == sid)
+            if(ProjectorTable.data[i].uid == uid)
             {
-                selidx = i;
+                index = i;
                 break;
             }
         }
 
-        return selidx;
+        return index;
     }
-    public string GetNameAt(int sindex)
+    public string GetNameAt(int index)
     {
-        if (sindex < ProjectorTable.data.Count)
+        if (index < ProjectorTable.data.Count)
         {
             for (int i = 0; i < ProjectorTable.data.Count; i++)
             {
-                if (sindex == i)
+                if (index == i)
                 {
                     return ProjectorTable.data[i].elements[1].value;
                 }
