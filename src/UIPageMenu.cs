@@ -22,7 +22,7 @@ public class UIMenu : MonoBehaviour
 	/// <summary>
 	/// Used as a Y offset: panels parked at -2000 sit off screen until they are selected.
 	/// </summary>
-	private float m_leftMenuXPos = 2000;
+	private float m_hiddenPanelYOffset = 2000;
 	[InspectorLabel("메뉴 단계표시")] [Header(">현재메뉴")]
 	public MenuState CurrentMenu;
 	public MenuState PreviousMenu;
@@ -58,7 +58,7 @@ public class UIMenu : MonoBehaviour
 	{
 		for (int cnt = 0; cnt < MenuPanels.Length; cnt++)
 		{
-			MenuPanels[cnt].GetComponent<RectTransform>().DOAnchorPosY(-m_leftMenuXPos, 0);
+			MenuPanels[cnt].GetComponent<RectTransform>().DOAnchorPosY(-m_hiddenPanelYOffset, 0);
         }
 	}
 	
@@ -157,7 +157,7 @@ public class UIMenu : MonoBehaviour
             }
 			else
 			{
-                MenuPanels[cnt].GetComponent<RectTransform>().DOAnchorPosY(-m_leftMenuXPos, 0);
+                MenuPanels[cnt].GetComponent<RectTransform>().DOAnchorPosY(-m_hiddenPanelYOffset, 0);
             }
 		}
     }
