@@ -135,9 +135,9 @@ public class UIMediaPlayerControl : MonoBehaviour
         MediaPlayerManager.Instance.OnRowFupDown(false);
     }
 
-    public void OnQueryPlay(int _state, string _data, string hardwareid)
+    public void OnQueryPlay(int _state, string cs_name, string hardwareid)
     {
-        int select_netid = DataManager.Instance.OnSelectPlayer(_data, hardwareid);
+        int select_netid = DataManager.Instance.OnSelectPlayer(cs_name, hardwareid);
         if (select_netid != -1)
         {
             Debug.Log("[media congrol] OnQuery_Play netid :" + select_netid);
@@ -148,9 +148,9 @@ public class UIMediaPlayerControl : MonoBehaviour
             CMSManager.Instance.OnPrintlog("", true);
         }
     }
-    public void OnQueryStop(int _state, string _data, string hardwareid)
+    public void OnQueryStop(int _state, string cs_name, string hardwareid)
     {
-        int select_netid = DataManager.Instance.OnSelectPlayer(_data, hardwareid);
+        int select_netid = DataManager.Instance.OnSelectPlayer(cs_name, hardwareid);
         if (select_netid != -1)
         {
             Debug.Log("[media congrol] OnQuery_Stop netid :" + select_netid);
@@ -162,7 +162,7 @@ public class UIMediaPlayerControl : MonoBehaviour
         }
     }
 
-    public void OnQueryPowerCheck(int _state, string hardwareid, string _data)
+    public void OnQueryPowerCheck(int _state, string hardwareid, string cs_name)
     {
         if (MediaPlayerManager.Instance.OnGetPlayerListCnt() > 0)
         {
@@ -171,9 +171,9 @@ public class UIMediaPlayerControl : MonoBehaviour
         }
     }
 
-    public void OnQueryFileSend(int _state, string _data, string hardwareid)
+    public void OnQueryFileSend(int _state, string cs_name, string hardwareid)
     {
-        int select_netid = DataManager.Instance.OnSelectPlayer(_data, hardwareid);
+        int select_netid = DataManager.Instance.OnSelectPlayer(cs_name, hardwareid);
         if (select_netid != -1)
         {
             if (FileStreamingServer.Instance.seedstatus == TransferState.Sending)
@@ -187,8 +187,8 @@ public class UIMediaPlayerControl : MonoBehaviour
 
                 IsFileSending = true;
                 FileStreamingServer.Instance.OnPlayerFile_EvnetReset();
-                int sendcnt = GetSendFileCount(_data);
-                string searchfilelist = GetSendFilesJoined(_data);
+                int sendcnt = GetSendFileCount(cs_name);
+                string searchfilelist = GetSendFilesJoined(cs_name);
                 ORTCPMultiServer.Instance.OnSend_MediaPlayerControl_FileTransfer(select_netid, sendcnt, searchfilelist);
             }
         }
@@ -200,7 +200,7 @@ public class UIMediaPlayerControl : MonoBehaviour
 
 
     //화면표시리스트의 파일목록에 대한 인덱스
-    public int GetSendFileCount(string cs_hardwareid)
+    public int GetSendFileCount(string cs_name)
     {
         int fileCount = MediaPlayerManager.Instance.onFileList.Count;
         if (fileCount > 0)
@@ -208,7 +208,7 @@ public class UIMediaPlayerControl : MonoBehaviour
             int index = -1;
             for (int i = 0; i < fileCount; i++)//(접속Id search)
             {
-                if (cs_hardwareid == MediaPlayerManager.Instance.onFileList[i].name)//접속해 있는 플레이이어 인지 확인...(리스트에기록되어있는것만을 대상으로 취함.)
+                if (cs_name == MediaPlayerManager.Instance.onFileList[i].name)//접속해 있는 플레이이어 인지 확인...(리스트에기록되어있는것만을 대상으로 취함.)
                 {
                     index = i;
                     break;
@@ -222,7 +222,7 @@ public class UIMediaPlayerControl : MonoBehaviour
         return 0;
     }
     //화면표시리스트의 파일목록에 대한 인덱스
-    public string GetSendFilesJoined(string cs_hardwareid)
+    public string GetSendFilesJoined(string cs_name)
     {
         string sendfiles = "";
         int fileCount = MediaPlayerManager.Instance.onFileList.Count;
@@ -231,7 +231,7 @@ public class UIMediaPlayerControl : MonoBehaviour
             int index = -1;
             for (int i = 0; i < fileCount; i++)//(접속Id search)
             {
-                if (cs_hardwareid == MediaPlayerManager.Instance.onFileList[i].name)//접속해 있는 플레이이어 인지 확인...(리스트에기록되어있는것만을 대상으로 취함.)
+                if (cs_name == MediaPlayerManager.Instance.onFileList[i].name)//접속해 있는 플레이이어 인지 확인...(리스트에기록되어있는것만을 대상으로 취함.)
                 {
                     index = i;
                     break;
@@ -257,7 +257,7 @@ public class UIMediaPlayerControl : MonoBehaviour
         return sendfiles;
     }
 
-    public void OnQueryRemoteConnect(int _state, string hardwareid, string _data)
+    public void OnQueryRemoteConnect(int _state, string hardwareid, string cs_name)
     {
         if (MediaPlayerManager.Instance.OnGetPlayerListCnt() > 0)
         {
