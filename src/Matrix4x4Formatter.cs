@@ -7,10 +7,10 @@ public class Matrix4x4Formatter : Formatter {
   // Each column becomes one Vector4 property; an identity matrix writes col3 as (0, 0, 0, 1).
   public override void Write(object value, JsonWriter writer) {
     UnityEngine.Matrix4x4 matrix = (UnityEngine.Matrix4x4)value;
-    writer.WriteProperty("col0", (object)matrix.GetColumn(0), Vector4Formatter.Instance);
-    writer.WriteProperty("col1", (object)matrix.GetColumn(1), Vector4Formatter.Instance);
-    writer.WriteProperty("col2", (object)matrix.GetColumn(2), Vector4Formatter.Instance);
-    writer.WriteProperty("col3", (object)matrix.GetColumn(3), Vector4Formatter.Instance);
+    writer.WriteProperty("col0", matrix.GetColumn(0), Vector4Formatter.Instance);
+    writer.WriteProperty("col1", matrix.GetColumn(1), Vector4Formatter.Instance);
+    writer.WriteProperty("col2", matrix.GetColumn(2), Vector4Formatter.Instance);
+    writer.WriteProperty("col3", matrix.GetColumn(3), Vector4Formatter.Instance);
   }
   // ReadProperty takes no name, so columns are filled by position and must arrive in the col0 to
   // col3 order Write emits.
