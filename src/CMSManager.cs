@@ -45,7 +45,7 @@ public class CMSManager : MonoBehaviour
         if (target)
         {
             target.text = msg;
-            target.color = isAlert ? new Color(1f, 0f, 0f) : Color.white;
+            target.color = isAlert ? Color.red : Color.white;
         }
         if (isAlert) Debug.LogWarning(">" + kind + ": " + msg);
         else Debug.Log(">" + kind + ": " + msg);
