@@ -60,15 +60,15 @@ class DebugLogger
     /// <summary>
     /// With console mode on, each entry is appended to consoleInfo followed by a newline.
     /// </summary>
-    public void Log(object a)
+    public void Log(object message)
     {
         if (isUseConsole)
         {
-            logStr += (a.ToString()+"\n");
+            logStr += (message.ToString()+"\n");
         }
         else
         {
-            Debug.Log(a);
+            Debug.Log(message);
         }
     }
 }
