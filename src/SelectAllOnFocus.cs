@@ -6,7 +6,7 @@ using System.Collections;
 [RequireComponent(typeof(InputField))]
 public class SelectAllOnFocus : MonoBehaviour, ISelectHandler
 {
-    public void OnSelect(BaseEventData a)
+    public void OnSelect(BaseEventData eventData)
     {
         if (isActiveAndEnabled)
         {
