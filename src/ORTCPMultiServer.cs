@@ -77,13 +77,13 @@ public class ORTCPMultiServer : MonoBehaviour
 
     void OnMessage(int netId, string line)
     {
-        var f = line.Split('|');
+        var fields = line.Split('|');
         int cmd;
-        if (!int.TryParse(f[0], out cmd) || !Enum.IsDefined(typeof(PacketCommand), cmd)) return;
+        if (!int.TryParse(fields[0], out cmd) || !Enum.IsDefined(typeof(PacketCommand), cmd)) return;
         switch ((PacketCommand)cmd)
         {
             case PacketCommand.C2S_Regist:
-                if (f.Length >= 6) OnRegist(netId, f[1], f[2], f[3], f[4], f[5]);
+                if (fields.Length >= 6) OnRegist(netId, fields[1], fields[2], fields[3], fields[4], fields[5]);
                 break;
             case PacketCommand.C2S_FileDownReady:
                 FileStreamingServer.Instance.OnFileDownReady(netId);
@@ -95,7 +95,7 @@ public class ORTCPMultiServer : MonoBehaviour
             case PacketCommand.C2S_PlayReady:
             case PacketCommand.C2S_PlayEnd:
                 var p = DataManager.Instance.listPlayerInfo.Find(x => x.netID == netId);
-                if (p != null && UIMediaPlayerControl.Instance) UIMediaPlayerControl.Instance.OnMediaPlayerResult(p.playerIP, f.Length > 1 ? f[1] : ((PacketCommand)cmd).ToString());
+                if (p != null && UIMediaPlayerControl.Instance) UIMediaPlayerControl.Instance.OnMediaPlayerResult(p.playerIP, fields.Length > 1 ? fields[1] : ((PacketCommand)cmd).ToString());
                 break;
         }
     }
@@ -114,8 +114,8 @@ public class ORTCPMultiServer : MonoBehaviour
         p.macAddr = mac;
         Debug.Log("[ORTCPMultiServer] regist netID:" + netId + " name:" + name + " ip:" + ip + " group:" + group);
 
-        int g;
-        if (int.TryParse(group, out g)) UIOperationControl.Instance.RequestScheduleStatus(g);
+        int groupIndex;
+        if (int.TryParse(group, out groupIndex)) UIOperationControl.Instance.RequestScheduleStatus(groupIndex);
         if (UIMediaPlayerControl.Instance) UIMediaPlayerControl.Instance.OnMediaPlayerConnectResult(ip, ConnectionState.Connected.ToString());
         RefreshConnectionStatus();
     }
