@@ -23,15 +23,15 @@ public class WolManger : MonoBehaviour
     // magic packet: 6 x 0xFF, then the MAC 16 times, to UDP 9
     public void SendMagicPacket(string mac)
     {
-        byte[] m = null;
-        try { m = Convert.FromHexString(mac.Replace(":", "").Replace("-", "")); } catch (FormatException) { }
+        byte[] macBytes = null;
+        try { macBytes = Convert.FromHexString(mac.Replace(":", "").Replace("-", "")); } catch (FormatException) { }
         IPAddress to = Cls_LocalIPAddress.getLocalBroadcastAddress(localIP);
-        if (m == null || m.Length != 6 || to == null)
+        if (macBytes == null || macBytes.Length != 6 || to == null)
         {
             Debug.LogWarning("[WolManger] not sent, mac:" + mac + " local ip:" + localIP);
             return;
         }
-        byte[] packet = Enumerable.Repeat((byte)0xFF, 6).Concat(Enumerable.Repeat(m, 16).SelectMany(b => b)).ToArray();
+        byte[] packet = Enumerable.Repeat((byte)0xFF, 6).Concat(Enumerable.Repeat(macBytes, 16).SelectMany(b => b)).ToArray();
         using (var udp = new UdpClient())
         {
             udp.EnableBroadcast = true;
