@@ -1,9 +1,10 @@
 using System.IO;
 using System.Threading;
 using FileStreamServer;
+using Lidgren.Network;
 using UnityEngine;
 
-// Streams a player's content files over a FileStreamServer peer (like ServerTestCase). When the player answers
+// Streams a player's content files over a Lidgren.Network server (like ServerTestCase). When the player answers
 // C2S_FileDownReady it gets S2C_FileDownStart|port, connects, and one StreamingClient sends the files that
 // UIMediaPlayerControl listed for it; C2S_FileDownEnd ends the transfer.
 public class FileStreamingServer : LidgrenPeer
@@ -12,7 +13,7 @@ public class FileStreamingServer : LidgrenPeer
     public TransferState seedstatus = TransferState.Waiting;
     public int port = 14243;
 
-    PeerServer server;
+    NetServer server;
     volatile bool running;
     PlayerInfo player;
     string[] files;
@@ -23,9 +24,10 @@ public class FileStreamingServer : LidgrenPeer
 
     void Start()
     {
-        PeerConfig config = new PeerConfig("FileStreamingServer");
+        NetPeerConfiguration config = new NetPeerConfiguration("FileStreamingServer");
         config.Port = port;
-        server = new PeerServer(config);
+        config.LocalAddress = System.Net.IPAddress.Loopback;
+        server = new NetServer(config);
         server.Start();
         running = true;
         new Thread(RunThread) { IsBackground = true }.Start();
@@ -38,7 +40,7 @@ public class FileStreamingServer : LidgrenPeer
         while (running)
         {
             bool busy = false;
-            foreach (PeerConnection conn in server.Connections)
+            foreach (NetConnection conn in server.Connections)
             {
                 StreamingClient sc = conn.Tag as StreamingClient;
                 if (sc != null && !sc.Done) { sc.UpdateTick(); busy = true; }
@@ -49,10 +51,10 @@ public class FileStreamingServer : LidgrenPeer
 
     void Update()
     {
-        IncomingMessage im;
-        while ((im = server.ReadMessage(0)) != null)
+        NetIncomingMessage im;
+        while ((im = server.ReadMessage()) != null)
         {
-            if (im.MessageType == MessageKind.StatusChanged && im.SenderConnection.Status == ConnectionState2.Connected && files != null && client == null)
+            if (im.MessageType == NetIncomingMessageType.StatusChanged && im.SenderConnection.Status == NetConnectionStatus.Connected && files != null && client == null)
             {
                 Debug.Log("[FileStreamingServer] streaming " + files.Length + " files to " + im.SenderConnection);
                 im.SenderConnection.Tag = client = new StreamingClient(im.SenderConnection, files);
@@ -108,6 +110,8 @@ public class FileStreamingServer : LidgrenPeer
     void OnDestroy()
     {
         running = false;
-        if (server != null) server.Shutdown();
+        if (server == null) return;
+        server.Shutdown("server stopped");
+        while (server.Status != NetPeerStatus.NotRunning) Thread.Sleep(1);   // the port is free again for the next start
     }
 }

@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Threading;
 using System;
 using FileStreamServer;
+using Lidgren.Network;
 
 public class ServerTestCase : LidgrenPeer
 {
@@ -12,7 +13,7 @@ public class ServerTestCase : LidgrenPeer
 
 	public string AppIdentifier = "SimpleTest";
 
-	private PeerServer server;
+	private NetServer server;
 
 	private Thread handleThread;
 
@@ -20,12 +21,12 @@ public class ServerTestCase : LidgrenPeer
 
 	private object serverLogLock = new object();
 
-	private Dictionary<int, Action<IncomingMessage>> actionDic = new Dictionary<int, Action<IncomingMessage>>();
+	private Dictionary<int, Action<NetIncomingMessage>> actionDic = new Dictionary<int, Action<NetIncomingMessage>>();
 
 
 
-    protected event Action<PeerConnection> Connected;
-    protected event Action<PeerConnection> Disconnected;
+    protected event Action<NetConnection> Connected;
+    protected event Action<NetConnection> Disconnected;
 
 	/// <summary>
 	/// Handlers are attached on every call, but the tick thread is created only once.
@@ -33,10 +34,10 @@ public class ServerTestCase : LidgrenPeer
 	public void StartServer()
 	{
 		DebugLogger.GetInstance().Log("server Start");
-		PeerConfig config = new PeerConfig(AppIdentifier);
+		NetPeerConfiguration config = new NetPeerConfiguration(AppIdentifier);
 		config.Port = ListenPort;
 
-		server = new PeerServer(config);
+		server = new NetServer(config);
 		server.Start();
 		DebugLogger.GetInstance().Log("server Start done");
         Connected += onConnected;
@@ -57,39 +58,39 @@ public class ServerTestCase : LidgrenPeer
 	/// </summary>
 	public void ProcessMessages()
 	{
-		IncomingMessage im = server.ReadMessage(30);
+		NetIncomingMessage im = server.WaitMessage(30);
 		if (im == null)
 			return;
 		switch (im.MessageType)
 		{
-			case MessageKind.VerboseDebugMessage:
-            case MessageKind.DebugMessage:
-            case MessageKind.WarningMessage:
-            case MessageKind.ErrorMessage:
+			case NetIncomingMessageType.VerboseDebugMessage:
+            case NetIncomingMessageType.DebugMessage:
+            case NetIncomingMessageType.WarningMessage:
+            case NetIncomingMessageType.ErrorMessage:
 
                 DebugLogger.GetInstance().Log("server: the message is " + im.MessageType.ToString());
                     break;
-			case MessageKind.StatusChanged:
-                ConnectionState2 status = im.SenderConnection.Status;
+			case NetIncomingMessageType.StatusChanged:
+                NetConnectionStatus status = im.SenderConnection.Status;
                 // Only Connected and Disconnected raise events; other states are just logged
                 // below.
                 switch (status)
                 {
-                    case ConnectionState2.Connected:
+                    case NetConnectionStatus.Connected:
                         {
                             // The event is null when nothing has subscribed.
                             if (Connected != null)
                                 Connected(im.SenderConnection);
                             }
                         break;
-                    case ConnectionState2.Disconnected:
+                    case NetConnectionStatus.Disconnected:
                         if (Disconnected != null)
                             Disconnected(im.SenderConnection);
                         break;
                 }
                 Debug.Log("Status on "+im.SenderConnection?.ToString()+" changed to "+im.SenderConnection.Status.ToString());
                 break;
-			case MessageKind.Data:
+			case NetIncomingMessageType.Data:
 				break;
 		}
 
@@ -108,7 +109,7 @@ public class ServerTestCase : LidgrenPeer
             // The lock is held for the whole pass over the connections.
             lock (serverLogLock)
             {
-                foreach (PeerConnection conn in server.Connections)
+                foreach (NetConnection conn in server.Connections)
                 {
                     StreamingClient sc = conn.Tag as StreamingClient;
                     if (sc != null)
@@ -120,13 +121,13 @@ public class ServerTestCase : LidgrenPeer
         }
     }
 
-	void onConnected(PeerConnection connection)
+	void onConnected(NetConnection connection)
 	{
 		Debug.Log("Client connected");
 		Debug.Log("Starting streaming to "+connection);
 	}
 
-    void onDisconnected(PeerConnection connection)
+    void onDisconnected(NetConnection connection)
 	{
 		Debug.Log("Client disconnected");
 	}
@@ -145,6 +146,6 @@ public class ServerTestCase : LidgrenPeer
 	void OnDestroy()
 	{
 		running = false;
-		if (server != null) server.Shutdown();
+		if (server != null) server.Shutdown("server stopped");
 	}
 }

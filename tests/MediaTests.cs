@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using Lidgren.Network;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -140,14 +141,17 @@ public class MediaTests : PlayerScreenTest
     {
         var server = new GameObject("ServerTestCase").AddComponent<ServerTestCase>();
         FrameDriver.Step(0.02f);
-        var client = new TcpClient("127.0.0.1", 14242);
+        var client = new NetClient(new NetPeerConfiguration("SimpleTest"));
+        client.Start();
+        client.Connect("127.0.0.1", 14242);
         Assert.True(Run(() => Debug.Lines.Contains("[Log] Client connected")));
-        client.Close();
+        Assert.Throws<SocketException>(() => new UdpClient(14242));
+        client.Shutdown("bye");
         Assert.True(Run(() => Debug.Lines.Contains("[Log] Client disconnected")));
-        // destroyed: the port is closed and the tick thread ends
+        // destroyed: the port is free again and the tick thread ends
         Object.Destroy(server.gameObject);
         FrameDriver.Step(0.02f);
-        Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 14242));
+        Assert.True(Run(() => { try { new UdpClient(14242).Close(); return true; } catch (SocketException) { return false; } }));
         Assert.True(((Thread)typeof(ServerTestCase).GetField("handleThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server)).Join(1000));
     }
 }

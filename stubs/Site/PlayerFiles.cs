@@ -1,11 +1,11 @@
 // Stand-in for the media player's file download: answers S2C_FileTransInfo|count|names with C2S_FileDownReady,
-// on S2C_FileDownStart|port connects to the program's FileStreamServer peer on 127.0.0.1:port, writes the
-// streamed files (header frame "name|length", then data frames; a frame is [int32 length][bytes]) into its
+// on S2C_FileDownStart|port connects with a Lidgren.Network client to the program's file server on
+// 127.0.0.1:port, writes the streamed files (a header message "name|length", then data messages) into its
 // folder and reports C2S_FileDownEnd.
 using System.IO;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Lidgren.Network;
 
 public class PlayerFiles
 {
@@ -37,30 +37,43 @@ public class PlayerFiles
     void Download(int port)
     {
         Directory.CreateDirectory(folder);
+        var client = new NetClient(new NetPeerConfiguration("FileStreamingServer"));
+        client.Start();
         try
         {
-            using (var tcp = new TcpClient("127.0.0.1", port))
+            client.Connect("127.0.0.1", port);
+            for (int i = 0; i < count; i++)
             {
-                var r = new BinaryReader(tcp.GetStream());
-                for (int i = 0; i < count; i++)
-                {
-                    string[] head = Encoding.UTF8.GetString(r.ReadBytes(r.ReadInt32())).Split('|');
-                    long left = long.Parse(head[1]);
-                    using (var fs = File.Create(Path.Combine(folder, head[0])))
-                        while (left > 0)
-                        {
-                            byte[] b = r.ReadBytes(r.ReadInt32());
-                            fs.Write(b, 0, b.Length);
-                            left -= b.Length;
-                        }
-                }
+                string[] head = Encoding.UTF8.GetString(Next(client)).Split('|');
+                long left = long.Parse(head[1]);
+                using (var fs = File.Create(Path.Combine(folder, head[0])))
+                    while (left > 0)
+                    {
+                        byte[] b = Next(client);
+                        fs.Write(b, 0, b.Length);
+                        left -= b.Length;
+                    }
             }
         }
-        catch (System.Exception e) when (e is IOException || e is SocketException)
+        catch (IOException e)
         {
             System.Console.WriteLine("[player] download broken: " + e.Message);
             return;
         }
+        finally { client.Shutdown("done"); }
         player.Send(PacketCommand.C2S_FileDownEnd);
+    }
+
+    // The next data message's bytes; IOException when the connection ends or nothing comes for 10 s.
+    static byte[] Next(NetClient client)
+    {
+        while (true)
+        {
+            NetIncomingMessage msg = client.WaitMessage(10000);
+            if (msg == null) throw new IOException("timed out");
+            if (msg.MessageType == NetIncomingMessageType.Data) return msg.ReadBytes(msg.LengthBytes);
+            if (msg.MessageType == NetIncomingMessageType.StatusChanged && (NetConnectionStatus)msg.ReadByte() == NetConnectionStatus.Disconnected)
+                throw new IOException("disconnected");
+        }
     }
 }
