@@ -132,29 +132,29 @@ public class UIOperationControl : MonoBehaviour
         ActorItems = new List<ItemOperation>();
         ActorArrangeList = new List<ActorArrangeData>();
 
-        if ((UnityEngine.Object)PcModeSwitch != (UnityEngine.Object)null)
+        if (PcModeSwitch != null)
             PcModeSwitch.OnValueChanged.AddListener(OnRunPCModeSwitchChanged);
-        if ((UnityEngine.Object)ProjectorModeSwitch != (UnityEngine.Object)null)
+        if (ProjectorModeSwitch != null)
             ProjectorModeSwitch.OnValueChanged.AddListener(OnRunProjectorModeSwitchChanged);
-        if ((UnityEngine.Object)ActorModeSwitch != (UnityEngine.Object)null)
+        if (ActorModeSwitch != null)
             ActorModeSwitch.OnValueChanged.AddListener(OnRunActorModeSwitchChanged);
 
-        if ((UnityEngine.Object)ScheduleModeSwitch != (UnityEngine.Object)null)
+        if (ScheduleModeSwitch != null)
             ScheduleModeSwitch.OnValueChanged.AddListener(OnRunScheduleModeSwitchChanged);
 
-        if ((UnityEngine.Object)MondaySwitch != (UnityEngine.Object)null)
+        if (MondaySwitch != null)
             MondaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged1);
-        if ((UnityEngine.Object)TuesdaySwitch != (UnityEngine.Object)null)
+        if (TuesdaySwitch != null)
             TuesdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged2);
-        if ((UnityEngine.Object)WednesdaySwitch != (UnityEngine.Object)null)
+        if (WednesdaySwitch != null)
             WednesdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged3);
-        if ((UnityEngine.Object)ThursdaySwitch != (UnityEngine.Object)null)
+        if (ThursdaySwitch != null)
             ThursdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged4);
-        if ((UnityEngine.Object)FridaySwitch != (UnityEngine.Object)null)
+        if (FridaySwitch != null)
             FridaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged5);
-        if ((UnityEngine.Object)SaturdaySwitch != (UnityEngine.Object)null)
+        if (SaturdaySwitch != null)
             SaturdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged6);
-        if ((UnityEngine.Object)SundaySwitch != (UnityEngine.Object)null)
+        if (SundaySwitch != null)
             SundaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged7);
     }
 
