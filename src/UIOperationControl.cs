@@ -143,19 +143,19 @@ public class UIOperationControl : MonoBehaviour
             ScheduleModeSwitch.OnValueChanged.AddListener(OnRunScheduleModeSwitchChanged);
 
         if (MondaySwitch != null)
-            MondaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged1);
+            MondaySwitch.OnValueChanged.AddListener(OnMondaySwitchChanged);
         if (TuesdaySwitch != null)
-            TuesdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged2);
+            TuesdaySwitch.OnValueChanged.AddListener(OnTuesdaySwitchChanged);
         if (WednesdaySwitch != null)
-            WednesdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged3);
+            WednesdaySwitch.OnValueChanged.AddListener(OnWednesdaySwitchChanged);
         if (ThursdaySwitch != null)
-            ThursdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged4);
+            ThursdaySwitch.OnValueChanged.AddListener(OnThursdaySwitchChanged);
         if (FridaySwitch != null)
-            FridaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged5);
+            FridaySwitch.OnValueChanged.AddListener(OnFridaySwitchChanged);
         if (SaturdaySwitch != null)
-            SaturdaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged6);
+            SaturdaySwitch.OnValueChanged.AddListener(OnSaturdaySwitchChanged);
         if (SundaySwitch != null)
-            SundaySwitch.OnValueChanged.AddListener(OnDaySwitchChanged7);
+            SundaySwitch.OnValueChanged.AddListener(OnSundaySwitchChanged);
     }
 
     IEnumerator Start()
@@ -475,7 +475,7 @@ public class UIOperationControl : MonoBehaviour
         MondaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged1(bool isOn)
+    protected virtual void OnMondaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bMon = true;
@@ -488,7 +488,7 @@ public class UIOperationControl : MonoBehaviour
         TuesdaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged2(bool isOn)
+    protected virtual void OnTuesdaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bTue = true;
@@ -502,7 +502,7 @@ public class UIOperationControl : MonoBehaviour
         WednesdaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged3(bool isOn)
+    protected virtual void OnWednesdaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bWen = true;
@@ -515,7 +515,7 @@ public class UIOperationControl : MonoBehaviour
         ThursdaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged4(bool isOn)
+    protected virtual void OnThursdaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bThr = true;
@@ -528,7 +528,7 @@ public class UIOperationControl : MonoBehaviour
         FridaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged5(bool isOn)
+    protected virtual void OnFridaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bFri = true;
@@ -541,7 +541,7 @@ public class UIOperationControl : MonoBehaviour
         SaturdaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged6(bool isOn)
+    protected virtual void OnSaturdaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bSat = true;
@@ -554,7 +554,7 @@ public class UIOperationControl : MonoBehaviour
         SundaySwitch.IsOn = a;
     }
 
-    protected virtual void OnDaySwitchChanged7(bool isOn)
+    protected virtual void OnSundaySwitchChanged(bool isOn)
     {
         if (isOn)
             DataManager.Instance.bSun = true;
