@@ -194,7 +194,7 @@ public class UIOperationControl : MonoBehaviour
         currentMonth = curTime.Month;
         currentDay = curTime.Day;
         scheduleBaseDay = currentDay;
-        string strWeek = SetDayOfWeek(DateTime.Now);
+        SetDayOfWeek(DateTime.Now);
 
         TimeSpan currentTime = DateTime.Now.TimeOfDay;
         currentHour = currentTime.Hours;
@@ -277,8 +277,8 @@ public class UIOperationControl : MonoBehaviour
             if (maxTime <= 0) maxTime = 1;
             if (ServiceProgressText != null)
             {
-                var viewTime = Mathf.Clamp((int)((fCurWaitingTime / maxTime) * 100), 0, 100);
-                ServiceProgressText.text = viewTime.ToString() + "%";
+                var percent = Mathf.Clamp((int)((fCurWaitingTime / maxTime) * 100), 0, 100);
+                ServiceProgressText.text = percent.ToString() + "%";
             }
         }
 
@@ -314,10 +314,10 @@ public class UIOperationControl : MonoBehaviour
         currentMinute = currentTime.Minutes;
         currentSecond = currentTime.Seconds;
 
-        DateTime currentTime2 = DateTime.Now;
-        if (currentTime2.Day != scheduleBaseDay)
+        DateTime now = DateTime.Now;
+        if (now.Day != scheduleBaseDay)
         {
-            UnityEngine.Debug.Log("<color=yellow> daya changed today :" + currentTime2.ToString() + " oldday:" + scheduleBaseDay.ToString() + " </color>");
+            UnityEngine.Debug.Log("<color=yellow> daya changed today :" + now.ToString() + " oldday:" + scheduleBaseDay.ToString() + " </color>");
             isLoaded = false;
             InitData();
             OnDayChanged();
@@ -990,8 +990,7 @@ public class UIOperationControl : MonoBehaviour
     {
         UnityEngine.Debug.Log("<color=yellow> ##### OnQuitMainPC ..... </color>");
 
-        string strName = Environment.MachineName;
-        shutdownSystem(strName, 1);
+        shutdownSystem(Environment.MachineName, 1);
     }
 
     void shutdownSystem(string machineName, int mode)
