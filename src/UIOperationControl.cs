@@ -758,29 +758,26 @@ public class UIOperationControl : MonoBehaviour
         int start_Hour, start_Min, end_Hour, end_Min;
         DataManager.Instance.GetDaySchedule(scheduleDayIndex, out start_Hour, out start_Min, out end_Hour, out end_Min);
 
-        int startHour = start_Hour;
         if (!isStartTriggered)
         {
-            if (startHour == cur_Hour && start_Min == cur_Min)
+            if (start_Hour == cur_Hour && start_Min == cur_Min)
             {
-                UnityEngine.Debug.Log("###[start 2_1] curHour : " + cur_Hour.ToString() + " startHour :" + startHour.ToString() + " startMin :" + start_Min.ToString() + " curMin:" + cur_Min.ToString());
+                UnityEngine.Debug.Log("###[start 2_1] curHour : " + cur_Hour.ToString() + " startHour :" + start_Hour.ToString() + " startMin :" + start_Min.ToString() + " curMin:" + cur_Min.ToString());
 
                 isStartTriggered = true;
                 OnBtnStartService();
             }
         }
 
-        int endHour = end_Hour;
         if (!isStopTriggered)
         {
-            int endMin = end_Min;
-            if (endHour == cur_Hour && cur_Min == endMin)
+            if (end_Hour == cur_Hour && cur_Min == end_Min)
             {
                 isStopTriggered = true;
                 OnBtnStopService();
             }
         }
-        if (cur_Hour <= endHour && cur_Hour >= startHour)
+        if (cur_Hour <= end_Hour && cur_Hour >= start_Hour)
         {
             CheckResetTime();
         }
@@ -793,20 +790,20 @@ public class UIOperationControl : MonoBehaviour
             if (!DataManager.Instance.resetTimeDatas[i].isUse)
                 continue;
 
-            int cur_Hour_setted = DataManager.Instance.resetTimeDatas[i].hour;
-            int cur_min_setted = DataManager.Instance.resetTimeDatas[i].min;
+            int reset_Hour = DataManager.Instance.resetTimeDatas[i].hour;
+            int reset_Min = DataManager.Instance.resetTimeDatas[i].min;
 
-            if (currentResetHour == cur_Hour_setted && currentResetMinute == cur_min_setted)
+            if (currentResetHour == reset_Hour && currentResetMinute == reset_Min)
                 continue;
 
             int cur_Hour = Instance.currentHour;
             int cur_Min = Instance.currentMinute;
-            if (cur_Hour_setted == cur_Hour && cur_min_setted == cur_Min)
+            if (reset_Hour == cur_Hour && reset_Min == cur_Min)
             {
                 UnityEngine.Debug.Log("====>3");
 
-                currentResetHour = cur_Hour_setted;
-                currentResetMinute = cur_min_setted;
+                currentResetHour = reset_Hour;
+                currentResetMinute = reset_Min;
                 UnityEngine.Debug.Log("###[start SerialReset=> curResetHour : " + currentResetHour.ToString() + " curResetMin :" + currentResetMinute.ToString());
 
                 StartCoroutine("OnEventStartSerialSchedule");
