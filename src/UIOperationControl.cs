@@ -92,7 +92,7 @@ public class UIOperationControl : MonoBehaviour
 
     #region delayServiceBtnEnable   
 
-    float fSTime;
+    float fServiceWaitTime;
     public GameObject ServiceWaitPanel;
     public Text ServiceProgressText;
     public bool isServiceWaiting = false;
@@ -209,9 +209,9 @@ public class UIOperationControl : MonoBehaviour
 
     }
 
-    public void SetPcModeSwitch(bool a)
+    public void SetPcModeSwitch(bool isOn)
     {
-        PcModeSwitch.IsOn = a;
+        PcModeSwitch.IsOn = isOn;
     }
 
     #region operation
@@ -232,9 +232,9 @@ public class UIOperationControl : MonoBehaviour
         }
     }
 
-    public void SetProjectorModeSwitch(bool a)
+    public void SetProjectorModeSwitch(bool isOn)
     {
-        ProjectorModeSwitch.IsOn = a;
+        ProjectorModeSwitch.IsOn = isOn;
     }
 
     /// <summary>스위치 값이 변경됐을 때 바꿔주는 함수</summary>
@@ -273,7 +273,7 @@ public class UIOperationControl : MonoBehaviour
         {
             fCurWaitingTime += Time.deltaTime;
 
-            float maxTime = fSTime;
+            float maxTime = fServiceWaitTime;
             if (maxTime <= 0) maxTime = 1;
             if (ServiceProgressText != null)
             {
@@ -470,9 +470,9 @@ public class UIOperationControl : MonoBehaviour
     #endregion
 
     #region OnOff Mode Toggle change
-    public void SetMondaySwitch(bool a)
+    public void SetMondaySwitch(bool isOn)
     {
-        MondaySwitch.IsOn = a;
+        MondaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnMondaySwitchChanged(bool isOn)
@@ -483,9 +483,9 @@ public class UIOperationControl : MonoBehaviour
             DataManager.Instance.bMon = false;
     }
 
-    public void SetTuesdaySwitch(bool a)
+    public void SetTuesdaySwitch(bool isOn)
     {
-        TuesdaySwitch.IsOn = a;
+        TuesdaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnTuesdaySwitchChanged(bool isOn)
@@ -497,9 +497,9 @@ public class UIOperationControl : MonoBehaviour
             DataManager.Instance.bTue = false;
     }
 
-    public void SetWednesdaySwitch(bool a)
+    public void SetWednesdaySwitch(bool isOn)
     {
-        WednesdaySwitch.IsOn = a;
+        WednesdaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnWednesdaySwitchChanged(bool isOn)
@@ -510,9 +510,9 @@ public class UIOperationControl : MonoBehaviour
             DataManager.Instance.bWen = false;
     }
 
-    public void SetThursdaySwitch(bool a)
+    public void SetThursdaySwitch(bool isOn)
     {
-        ThursdaySwitch.IsOn = a;
+        ThursdaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnThursdaySwitchChanged(bool isOn)
@@ -523,9 +523,9 @@ public class UIOperationControl : MonoBehaviour
             DataManager.Instance.bThr = false;
     }
 
-    public void SetFridaySwitch(bool a)
+    public void SetFridaySwitch(bool isOn)
     {
-        FridaySwitch.IsOn = a;
+        FridaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnFridaySwitchChanged(bool isOn)
@@ -536,9 +536,9 @@ public class UIOperationControl : MonoBehaviour
             DataManager.Instance.bFri = false;
     }
 
-    public void SetSaturdaySwitch(bool a)
+    public void SetSaturdaySwitch(bool isOn)
     {
-        SaturdaySwitch.IsOn = a;
+        SaturdaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnSaturdaySwitchChanged(bool isOn)
@@ -549,9 +549,9 @@ public class UIOperationControl : MonoBehaviour
             DataManager.Instance.bSat = false;
     }
 
-    public void SetSundaySwitch(bool a)
+    public void SetSundaySwitch(bool isOn)
     {
-        SundaySwitch.IsOn = a;
+        SundaySwitch.IsOn = isOn;
     }
 
     protected virtual void OnSundaySwitchChanged(bool isOn)
@@ -577,9 +577,9 @@ public class UIOperationControl : MonoBehaviour
     #endregion
 
     #region OnOff Mode Schedule
-    public void SetScheduleModeSwitch(bool a)
+    public void SetScheduleModeSwitch(bool isOn)
     {
-        ScheduleModeSwitch.IsOn = a;
+        ScheduleModeSwitch.IsOn = isOn;
     }
 
     /// <summary>스위치 값이 변경됐을 때 바꿔주는 함수</summary>
@@ -664,9 +664,9 @@ public class UIOperationControl : MonoBehaviour
             oneSend += DataManager.Instance.fSendDealyTime + totalProjectorTime;
         }
 
-        fSTime = oneSend * 1.2f;
+        fServiceWaitTime = oneSend * 1.2f;
 
-        Invoke("onDelayServiceBtnClickEnable", fSTime);
+        Invoke("onDelayServiceBtnClickEnable", fServiceWaitTime);
 
   
         ServiceWaitPanel.SetActive(true);
@@ -696,9 +696,9 @@ public class UIOperationControl : MonoBehaviour
         {
            oneSend += DataManager.Instance.fSendDealyTime + totalProjectorTime;
         }
-        fSTime = oneSend * 1.2f;
+        fServiceWaitTime = oneSend * 1.2f;
 
-        Invoke("onDelayServiceBtnClickEnable", fSTime);
+        Invoke("onDelayServiceBtnClickEnable", fServiceWaitTime);
         ServiceWaitPanel.SetActive(true);
         isServiceWaiting = true;
         fCurWaitingTime = 0;
@@ -1000,12 +1000,12 @@ public class UIOperationControl : MonoBehaviour
     public void OnLoadDraft(string _path)
     {
         UnityEngine.Debug.Log(">OnLoadDraft path : " + _path);
-        var textLoad = LoadTexture(_path);
-        if (textLoad != null)
+        var loadedTexture = LoadTexture(_path);
+        if (loadedTexture != null)
         {
-            UnityEngine.Debug.Log(">load tex  width: " + textLoad.width.ToString() + " height :" + textLoad.height.ToString());
-            DrawingImage.texture = textLoad;
-            DrawingCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(textLoad.width, textLoad.height);
+            UnityEngine.Debug.Log(">load tex  width: " + loadedTexture.width.ToString() + " height :" + loadedTexture.height.ToString());
+            DrawingImage.texture = loadedTexture;
+            DrawingCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(loadedTexture.width, loadedTexture.height);
 
             // 현재 도면 경로 갱신
             DataManager.Instance.m_draftFilePath = _path;
@@ -1109,8 +1109,8 @@ public class UIOperationControl : MonoBehaviour
                 ActorItems.RemoveAt(i);
                 // the rows below it move up one number
                 int removed = int.Parse(itemDatum.datas[0]);
-                foreach (ItemOperation a in ActorItems)
-                    if (a.type == _type && int.Parse(a.refUnitUid) > removed) a.refUnitUid = (int.Parse(a.refUnitUid) - 1).ToString();
+                foreach (ItemOperation item in ActorItems)
+                    if (item.type == _type && int.Parse(item.refUnitUid) > removed) item.refUnitUid = (int.Parse(item.refUnitUid) - 1).ToString();
 
                 RefreshActorArrangement();
                 break;
@@ -1121,9 +1121,9 @@ public class UIOperationControl : MonoBehaviour
 
 
 
-    public void SetActorModeSwitch(bool a)
+    public void SetActorModeSwitch(bool isOn)
     {
-        ActorModeSwitch.IsOn = a;
+        ActorModeSwitch.IsOn = isOn;
     }
 
     /// <summary>스위치 값이 변경됐을 때 바꿔주는 함수</summary>
@@ -1195,11 +1195,11 @@ public class UIOperationControl : MonoBehaviour
     #endregion
 
     public string dayOfWeekText = "월";
-    public string SetDayOfWeek(DateTime a)
+    public string SetDayOfWeek(DateTime date)
     {
         dayOfWeekText = "월";
 
-        switch (a.DayOfWeek)
+        switch (date.DayOfWeek)
         {
             case DayOfWeek.Monday:
                 dayOfWeekText = "월";
