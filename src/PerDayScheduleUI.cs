@@ -51,7 +51,7 @@ public class PerDayScheduleUI : MonoBehaviour
     public Text[] rowDayLabels = new Text[7];
     public TimeField[] rowStartFields = new TimeField[7];                               // 요일 시작/종료 (hour/minute)
     public TimeField[] rowEndFields = new TimeField[7];
-    Font font; Sprite box; float _t;
+    Font font; Sprite box; float refreshTimer;
 
     void Start()
     {
@@ -82,8 +82,8 @@ public class PerDayScheduleUI : MonoBehaviour
 
     public void Tick()
     {
-        _t += Time.unscaledDeltaTime;
-        if (_t >= 0.5f) { _t = 0; if (cardRoot != null) Refresh(); }   // 표시 갱신
+        refreshTimer += Time.unscaledDeltaTime;
+        if (refreshTimer >= 0.5f) { refreshTimer = 0; if (cardRoot != null) Refresh(); }   // 표시 갱신
     }
 
     // ===== 오브젝트 생성(에디터 버튼 / 런타임 1회) =====
@@ -129,56 +129,56 @@ public class PerDayScheduleUI : MonoBehaviour
     }
 
     // ===== 모델 접근 (DataManager 의 x1~x7 / 공통) =====
-    void SetDayEnabled(int i, bool v) { var d = DataManager.Instance; switch (i) { case 0: d.bMon = v; break; case 1: d.bTue = v; break; case 2: d.bWen = v; break; case 3: d.bThr = v; break; case 4: d.bFri = v; break; case 5: d.bSat = v; break; case 6: d.bSun = v; break; } }
-    bool GetDayEnabled(int i) { var d = DataManager.Instance; switch (i) { case 0: return d.bMon; case 1: return d.bTue; case 2: return d.bWen; case 3: return d.bThr; case 4: return d.bFri; case 5: return d.bSat; case 6: return d.bSun; } return false; }
+    void SetDayEnabled(int day, bool enabled) { var d = DataManager.Instance; switch (day) { case 0: d.bMon = enabled; break; case 1: d.bTue = enabled; break; case 2: d.bWen = enabled; break; case 3: d.bThr = enabled; break; case 4: d.bFri = enabled; break; case 5: d.bSat = enabled; break; case 6: d.bSun = enabled; break; } }
+    bool GetDayEnabled(int day) { var d = DataManager.Instance; switch (day) { case 0: return d.bMon; case 1: return d.bTue; case 2: return d.bWen; case 3: return d.bThr; case 4: return d.bFri; case 5: return d.bSat; case 6: return d.bSun; } return false; }
     bool AnyDayEnabled() { for (int i = 0; i < 7; i++) if (GetDayEnabled(i)) return true; return false; }
 
     // ===== 입력 =====
-    void OnChipClicked(int i)                 // 요일 칩 = 그 요일 스케줄 사용 여부
+    void OnChipClicked(int day)               // 요일 칩 = 그 요일 스케줄 사용 여부
     {
-        SetDayEnabled(i, !GetDayEnabled(i));
+        SetDayEnabled(day, !GetDayEnabled(day));
         if (DataManager.Instance.IsUsingByDay) DataManager.Instance.ChangeDayScheduleData();
         Refresh();
     }
 
     void OnTogglePerDay()                     // 요일별 개별 시간 ON/OFF = Toggle_PerDay
     {
-        bool v = !DataManager.Instance.IsUsingByDay;
-        if (operationControl != null) operationControl.SetPerDayEditMode(v);                                     // UIOperationControl 훅이 같이 갱신
-        else { DataManager.Instance.IsUsingByDay = v; DataManager.Instance.ChangeDayScheduleData(); }
+        bool perDay = !DataManager.Instance.IsUsingByDay;
+        if (operationControl != null) operationControl.SetPerDayEditMode(perDay);                                // UIOperationControl 훅이 같이 갱신
+        else { DataManager.Instance.IsUsingByDay = perDay; DataManager.Instance.ChangeDayScheduleData(); }
         Refresh();
     }
 
     void OnToggleSchedRun()                   // 스케줄 운영 ON/OFF = Toggle_Sched (on↔off)
     {
-        bool v = !DataManager.Instance.bSendScheduleMode;
-        if (v && !AnyDayEnabled()) { if (CMSManager.Instance != null) CMSManager.Instance.DialogShow("", true); Refresh(); return; }   // 켜진 요일 없음
-        if (operationControl != null) operationControl.isScheduleModeOn = v;
-        DataManager.Instance.bSendScheduleMode = v;
-        if (operationControl != null) { if (v) operationControl.StartScheduleMode(); else operationControl.EndScheduleMode(); }
+        bool run = !DataManager.Instance.bSendScheduleMode;
+        if (run && !AnyDayEnabled()) { if (CMSManager.Instance != null) CMSManager.Instance.DialogShow("", true); Refresh(); return; }   // 켜진 요일 없음
+        if (operationControl != null) operationControl.isScheduleModeOn = run;
+        DataManager.Instance.bSendScheduleMode = run;
+        if (operationControl != null) { if (run) operationControl.StartScheduleMode(); else operationControl.EndScheduleMode(); }
         Refresh();
     }
 
-    void CommitCommon(bool isOn)              // 공통 시작/종료
+    void CommitCommon(bool isStart)           // 공통 시작/종료
     {
         // hour/minute 실시간 마스킹: 필드에는 다듬은 값만 들어있으므로 그대로 읽는다(안전 클램프).
-        var tf = isOn ? commonStartField : commonEndField;
+        var tf = isStart ? commonStartField : commonEndField;
         int h = ClampH(tf.hour), m = ClampM(tf.min);
         var d = DataManager.Instance;
-        if (isOn) { d.startHour = h; d.startMin = m; if (operationControl) { operationControl.startHour = h; operationControl.startMinute = m; } }
-        else      { d.endHour = h; d.endMin = m; if (operationControl) { operationControl.endHour = h; operationControl.endMinute = m; } }
+        if (isStart) { d.startHour = h; d.startMin = m; if (operationControl) { operationControl.startHour = h; operationControl.startMinute = m; } }
+        else         { d.endHour = h; d.endMin = m; if (operationControl) { operationControl.endHour = h; operationControl.endMinute = m; } }
         Refresh();
     }
 
-    void CommitDay(int i, bool isOn)          // 요일 시작/종료
+    void CommitDay(int i, bool isStart)       // 요일 시작/종료
     {
         // hour/minute 실시간 마스킹: 기간 불일치 검사 없이 현재 값을 그대로 커밋.
         DataManager.Instance.ChangeDayScheduleData();
         var d = DataManager.Instance.m_dayScheduleDatas[i];
-        var tf = isOn ? rowStartFields[i] : rowEndFields[i];
+        var tf = isStart ? rowStartFields[i] : rowEndFields[i];
         int h = ClampH(tf.hour), m = ClampM(tf.min);
-        if (isOn) { d.startHour = h; d.startMin = m; }
-        else      { d.endHour = h; d.endMin = m; }
+        if (isStart) { d.startHour = h; d.startMin = m; }
+        else         { d.endHour = h; d.endMin = m; }
         Refresh();
     }
 
@@ -304,12 +304,12 @@ public class PerDayScheduleUI : MonoBehaviour
     }
 
     // 지정 위치/크기의 RectTransform 초기화 (pivot·sizeDelta·anchoredPosition을 한 번에)
-    void SetTL(RectTransform r, float x, float ySize, float w, float h)
+    void SetTL(RectTransform r, float x, float topY, float w, float h)
     {
         r.anchorMin = r.anchorMax = new Vector2(0f, 1f);   // 앵커 미지정(0,0) 시 좌하단 기준이 되어 하단으로 치우침 방지
         r.pivot = new Vector2(0f, 1f);
         r.sizeDelta = new Vector2(w, h);
-        r.anchoredPosition = new Vector2(x, -ySize);
+        r.anchoredPosition = new Vector2(x, -topY);
     }
 
     Text Label(Transform parent, string name, string text, float x, float topY, float w, float h, int size, Color color, TextAnchor align, FontStyle style)
