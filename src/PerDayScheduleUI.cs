@@ -215,7 +215,7 @@ public class PerDayScheduleUI : MonoBehaviour
     void Build()
     {
         var content = parentRect ? parentRect : (RectTransform)transform;
-        float W = cardSize.x, p = 14f;
+        float cardW = cardSize.x, pad = 14f;
 
         cardRoot = Rect("SysDaySettingCard", content);
         cardRoot.anchorMin = cardRoot.anchorMax = new Vector2(0.5f, 0.5f);   // 부모 중앙 기준
@@ -226,43 +226,43 @@ public class PerDayScheduleUI : MonoBehaviour
         var bg = cardRoot.gameObject.AddComponent<Image>(); bg.sprite = box; bg.type = Image.Type.Sliced; bg.color = PanelBg;
 
         // --- 헤더 ---
-        Label(cardRoot, "Title", "시스템 요일 설정", p, 12, 180, 22, 18, Ink, TextAnchor.MiddleLeft, FontStyle.Bold);
-        float rx = W - p - 30f;
-        var news = Rect("NEW", cardRoot); SetTL(news, rx, 13, 30, 15);
-        var nb = news.gameObject.AddComponent<Image>(); nb.sprite = box; nb.type = Image.Type.Sliced; nb.color = Accent;
-        Label(news, "NEWtxt", "NEW", 0, 0, 30, 15, 8, new Color(0.05f, 0.1f, 0.08f), TextAnchor.MiddleCenter, FontStyle.Bold);
+        Label(cardRoot, "Title", "시스템 요일 설정", pad, 12, 180, 22, 18, Ink, TextAnchor.MiddleLeft, FontStyle.Bold);
+        float newX = cardW - pad - 30f;
+        var newBadge = Rect("NEW", cardRoot); SetTL(newBadge, newX, 13, 30, 15);
+        var newBadgeBg = newBadge.gameObject.AddComponent<Image>(); newBadgeBg.sprite = box; newBadgeBg.type = Image.Type.Sliced; newBadgeBg.color = Accent;
+        Label(newBadge, "NEWtxt", "NEW", 0, 0, 30, 15, 8, new Color(0.05f, 0.1f, 0.08f), TextAnchor.MiddleCenter, FontStyle.Bold);
 
         // TextMeshPro 없이 UGUI 토글을 직접 만들어 기존 전역 UI와 같은 디자인으로 맞춤.
-        float schedToggleX = rx - 6f - 34f;
-        perDayToggleButton = MakeToggle(cardRoot, "Toggle_PerDay", schedToggleX, 13, out perDayToggleBackground, out perDayToggleKnob, 1f);
-        Label(cardRoot, "PerDayLbl", "요일별 개별 시간", schedToggleX - 90, 14, 86, 18, 12, Ink, TextAnchor.MiddleRight, FontStyle.Normal);
-        float schedToggleX2 = schedToggleX - 90 - 12 - 34f;
-        schedToggleButton = MakeToggle(cardRoot, "Toggle_Sched", schedToggleX2, 13, out schedToggleBackground, out schedToggleKnob, 1f);
-        Label(cardRoot, "SchedLbl", "스캐줄 운영", schedToggleX2 - 68, 14, 64, 18, 12, Ink, TextAnchor.MiddleRight, FontStyle.Normal);
+        float perDayToggleX = newX - 6f - 34f;
+        perDayToggleButton = MakeToggle(cardRoot, "Toggle_PerDay", perDayToggleX, 13, out perDayToggleBackground, out perDayToggleKnob, 1f);
+        Label(cardRoot, "PerDayLbl", "요일별 개별 시간", perDayToggleX - 90, 14, 86, 18, 12, Ink, TextAnchor.MiddleRight, FontStyle.Normal);
+        float schedToggleX = perDayToggleX - 90 - 12 - 34f;
+        schedToggleButton = MakeToggle(cardRoot, "Toggle_Sched", schedToggleX, 13, out schedToggleBackground, out schedToggleKnob, 1f);
+        Label(cardRoot, "SchedLbl", "스캐줄 운영", schedToggleX - 68, 14, 64, 18, 12, Ink, TextAnchor.MiddleRight, FontStyle.Normal);
 
         // --- 요일 칩 ---
         float chipY = 46f, chipW = 40f, chipH = 26f, gap = 6f;
         for (int i = 0; i < 7; i++)
         {
-            var n = Rect("Chip_" + i, cardRoot); SetTL(n, p + i * (chipW + gap), chipY, chipW, chipH);
-            var img = n.gameObject.AddComponent<Image>(); img.sprite = box; img.type = Image.Type.Sliced; img.color = FieldOff;
-            var btn = n.gameObject.AddComponent<Button>(); btn.targetGraphic = img;
+            var chip = Rect("Chip_" + i, cardRoot); SetTL(chip, pad + i * (chipW + gap), chipY, chipW, chipH);
+            var img = chip.gameObject.AddComponent<Image>(); img.sprite = box; img.type = Image.Type.Sliced; img.color = FieldOff;
+            var btn = chip.gameObject.AddComponent<Button>(); btn.targetGraphic = img;
             chipButtons[i] = btn; chipImages[i] = img;
-            chipLabels[i] = Label(n, "t", DayName[i], 0, 0, chipW, chipH, 14, Color.white, TextAnchor.MiddleCenter, FontStyle.Bold);
+            chipLabels[i] = Label(chip, "t", DayName[i], 0, 0, chipW, chipH, 14, Color.white, TextAnchor.MiddleCenter, FontStyle.Bold);
         }
-        Label(cardRoot, "ChipCap", "요일 칩 = 그 요일 스케줄 사용 여부 (기존 그대로)", p, chipY + chipH + 2, W - 2 * p, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
+        Label(cardRoot, "ChipCap", "요일 칩 = 그 요일 스케줄 사용 여부 (기존 그대로)", pad, chipY + chipH + 2, cardW - 2 * pad, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
 
         // --- 하단 2패널: 왼쪽 공통 / 오른쪽 표 ---
         float panelY = 92f;
-        float panelH = cardSize.y - panelY - p;
-        float commonX = p, commonW = 148f;
+        float panelH = cardSize.y - panelY - pad;
+        float commonX = pad, commonW = 148f;
         float gap2 = 12f;
         float tableX = commonX + commonW + gap2;
-        float tableW = W - tableX - p;
+        float tableW = cardW - tableX - pad;
 
         // 공통 패널 (왼쪽)
         var common = Rect("CommonPanel", cardRoot); SetTL(common, commonX, panelY, commonW, panelH);
-        var cbg = common.gameObject.AddComponent<Image>(); cbg.sprite = box; cbg.type = Image.Type.Sliced; cbg.color = PanelBgDim;
+        var commonBg = common.gameObject.AddComponent<Image>(); commonBg.sprite = box; commonBg.type = Image.Type.Sliced; commonBg.color = PanelBgDim;
         commonPanelBorder = AddBorder(common);
         commonHeaderText = Label(common, "Hdr", "OFF · 모든 활성 요일 공통", 10, 8, commonW - 20, 16, 11, Accent, TextAnchor.MiddleLeft, FontStyle.Bold);
         Label(common, "l1", "시작 시간", 10, 34, commonW - 20, 14, 11, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
@@ -272,22 +272,22 @@ public class PerDayScheduleUI : MonoBehaviour
 
         // 표 패널 (오른쪽)
         var table = Rect("TablePanel", cardRoot); SetTL(table, tableX, panelY, tableW, panelH);
-        var tbg = table.gameObject.AddComponent<Image>(); tbg.sprite = box; tbg.type = Image.Type.Sliced; tbg.color = PanelBgDim;
+        var tableBg = table.gameObject.AddComponent<Image>(); tableBg.sprite = box; tableBg.type = Image.Type.Sliced; tableBg.color = PanelBgDim;
         tablePanelBorder = AddBorder(table);
         tableHeaderText = Label(table, "Hdr", "ON · 요일마다 다른 시간", 10, 8, tableW - 20, 16, 11, Mute, TextAnchor.MiddleLeft, FontStyle.Bold);
-        float useX = 10f, onX = 46f, offX = 92f, endX = 176f;
+        float dayX = 10f, useX = 46f, startX = 92f, endX = 176f;
         float headY = 30f;
-        Label(table, "h1", "요일", useX, headY, 40, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
-        Label(table, "h2", "사용", onX, headY, 40, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
-        Label(table, "h3", "시작", offX, headY, 60, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
+        Label(table, "h1", "요일", dayX, headY, 40, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
+        Label(table, "h2", "사용", useX, headY, 40, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
+        Label(table, "h3", "시작", startX, headY, 60, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
         Label(table, "h4", "종료", endX, headY, 60, 14, 10, Mute, TextAnchor.MiddleLeft, FontStyle.Normal);
         float rowY = 46f, rowH = 22f;
         for (int i = 0; i < 7; i++)
         {
             float y = rowY + i * rowH;
-            rowDayLabels[i] = Label(table, "RowDay_" + i, DayName[i], useX, y, 36, rowH, 13, Ink, TextAnchor.MiddleLeft, FontStyle.Bold);
-            useToggleButtons[i] = MakeToggle(table, "Use_" + i, onX, y + 3, out useToggleBackgrounds[i], out useToggleKnobs[i], 0.75f);
-            rowStartFields[i] = MakeTimeField(table, "In_Start_" + i, offX, y + 1, 76, rowH - 2);
+            rowDayLabels[i] = Label(table, "RowDay_" + i, DayName[i], dayX, y, 36, rowH, 13, Ink, TextAnchor.MiddleLeft, FontStyle.Bold);
+            useToggleButtons[i] = MakeToggle(table, "Use_" + i, useX, y + 3, out useToggleBackgrounds[i], out useToggleKnobs[i], 0.75f);
+            rowStartFields[i] = MakeTimeField(table, "In_Start_" + i, startX, y + 1, 76, rowH - 2);
             rowEndFields[i]   = MakeTimeField(table, "In_End_" + i, endX, y + 1, 76, rowH - 2);
         }
         float capY = rowY + 7 * rowH + 4;
@@ -339,8 +339,8 @@ public class PerDayScheduleUI : MonoBehaviour
         var kRect = Rect("Knob", r);
         kRect.anchorMin = kRect.anchorMax = new Vector2(0f, 0.5f);
         kRect.pivot = new Vector2(0f, 0.5f);
-        float S = H - 4f;
-        kRect.sizeDelta = new Vector2(S, S);
+        float knobSize = H - 4f;
+        kRect.sizeDelta = new Vector2(knobSize, knobSize);
         kRect.anchoredPosition = new Vector2(2, 0);
         knob = kRect.gameObject.AddComponent<Image>();
         knob.sprite = box; knob.type = Image.Type.Sliced; knob.color = Color.white; knob.raycastTarget = false;
@@ -369,10 +369,10 @@ public class PerDayScheduleUI : MonoBehaviour
         var txtRect = Rect("Text", r);
         txtRect.anchorMin = Vector2.zero; txtRect.anchorMax = Vector2.one;
         txtRect.offsetMin = new Vector2(2, 0); txtRect.offsetMax = new Vector2(-2, 0);
-        var tt = txtRect.gameObject.AddComponent<Text>();
-        tt.font = font; tt.fontSize = 14; tt.color = Ink; tt.alignment = TextAnchor.MiddleCenter; tt.supportRichText = false;
-        tt.horizontalOverflow = HorizontalWrapMode.Overflow;          // 2자리 숫자가 잘리지 않도록 넘침 허용
-        field.textComponent = tt;
+        var txt = txtRect.gameObject.AddComponent<Text>();
+        txt.font = font; txt.fontSize = 14; txt.color = Ink; txt.alignment = TextAnchor.MiddleCenter; txt.supportRichText = false;
+        txt.horizontalOverflow = HorizontalWrapMode.Overflow;         // 2자리 숫자가 잘리지 않도록 넘침 허용
+        field.textComponent = txt;
         field.targetGraphic = bg;
         field.lineType = InputField.LineType.SingleLine;
         field.contentType = InputField.ContentType.IntegerNumber;     // 실시간 마스킹 = 정수만 입력
