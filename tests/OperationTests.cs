@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3's jobs, tried through the screen as example/Host builds it.
+// The operation screen's jobs (switches, schedule, service start and stop, drawing, actors, pages, licence), tried through the screen as example/Host builds it.
 public class OperationTests
 {
     static UIOperationControl Op => UIOperationControl.Instance;
