@@ -30,7 +30,8 @@ namespace FileStreamServer
             {
                 if (++FileIndex == files.Length) { Done = true; return; }
                 stream = File.OpenRead(files[FileIndex]);
-                Send(Encoding.UTF8.GetBytes(Path.GetFileName(files[FileIndex]) + "|" + stream.Length), -1);
+                byte[] head = Encoding.UTF8.GetBytes(Path.GetFileName(files[FileIndex]) + "|" + stream.Length);
+                Send(head, head.Length);
                 return;
             }
             int n = stream.Read(buffer, 0, buffer.Length);
@@ -41,7 +42,7 @@ namespace FileStreamServer
         void Send(byte[] data, int count)
         {
             NetOutgoingMessage msg = connection.Peer.CreateMessage();
-            msg.Write(data, 0, count < 0 ? data.Length : count);
+            msg.Write(data, 0, count);
             connection.SendMessage(msg, NetDeliveryMethod.ReliableOrdered, 1);
         }
     }
